@@ -1,0 +1,6 @@
+using UnityEngine;
+
+
+public class XML_DB_Ref : MonoBehaviour {
+	
+}
