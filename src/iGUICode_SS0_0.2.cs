@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using iGUI;
-using CnControls;
 using System.Linq;
 
 

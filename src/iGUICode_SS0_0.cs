@@ -6,15 +6,8 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using com.shephertz.app42.gaming.multiplayer.client;
-using com.shephertz.app42.gaming.multiplayer.client.events;
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.listener;
-using com.shephertz.app42.gaming.multiplayer.client.transformer;
-using SimpleJSON;
-using GoogleMobileAds.Api;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Soomla;
+using cdo_fb_work = welvitra_fb_work;
 
 public partial class iGUICode_SS0_0 : MonoBehaviour {
   private void Add_LabBtn_To_Bank () {

@@ -1,4 +1,6 @@
 using UnityEngine;
+using cdo_adv_work = welvitra_adv_work;
+using cdo_fb_work = welvitra_fb_work;
 
 public partial class iGUICode_World :  MonoBehaviour
 {

@@ -1,0 +1,275 @@
+// Part of the host program that plays the engine's part: builds each level's objects and the prefabs the game loads by path, as the Unity project's scenes and assets would.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Xml;
+using UnityEngine;
+using iGUI;
+using SplineUtilities;
+using LostPolygon.SwiftShadows;
+
+public static class Levels
+{
+	public static void Register()
+	{
+		StandIn.RegisterLevel(0, Build_Welcome);
+		StandIn.RegisterLevel(1, Build_Garage);
+		StandIn.RegisterLevel(2, Build_Race);
+		RegisterPrefabs();
+	}
+
+	static void Build_Welcome()
+	{
+		GameObject go = new GameObject("GUI");
+		go.AddComponent<iGUICode_Welcome>();
+		go.AddComponent<iGUIRoot>();
+	}
+
+	static void Build_Garage()
+	{
+		Build_XML_DB();
+		GameObject go = new GameObject("GUI");
+		go.AddComponent<iGUICode_World>();
+		go.AddComponent<iGUIRoot>();
+
+		for (int i = 0; i < XML_DB.g_lis_Car.Count; i++)
+		{
+			GameObject car = new GameObject("ShowCar_" + i);
+			car.tag = (string)XML_DB.g_lis_BaseValue_S[78].sValue + i;
+			car.AddComponent<Renderer>();
+			car.AddComponent<carSkin>();
+			car.AddComponent<BodyClr>();
+		}
+
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 6f, -18f);
+		cam.transform.LookAt(Vector3.zero);
+		cam.AddComponent<Camera>();
+		cam.AddComponent<cam_world>();
+
+		new GameObject("gpic").AddComponent<gpic>();
+	}
+
+	static void Build_Race()
+	{
+		Build_XML_DB();
+		int nTrack = Mathf.Clamp((int)XML_DB.g_lis_GV_I[51].nValue, 0, XML_DB.g_lis_Scene.Count - 1);
+		string strFile = XML_DB.g_lis_Scene[nTrack].strWPFile;
+
+		gDat_Battle dat = new GameObject("gDat_Battle").AddComponent<gDat_Battle>();
+		dat.g_nSceneID = nTrack;
+		dat.g_stWPFileName = strFile;
+
+		// The track: spline WP1 through the waypoint centres, a trigger SB_<i> at each waypoint,
+		// a boost pad Sensor_Acc where a waypoint says ACC="1".
+		GameObject wp1 = new GameObject("WP1");
+		wp1.AddComponent<Spline>();
+		XmlDocument doc = new XmlDocument();
+		doc.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "xml", strFile + ".xml"));
+		int n = 0;
+		foreach (XmlElement e in doc.GetElementsByTagName("WAYPOINT"))
+		{
+			Vector3 v3 = new Vector3(Num(e, "x0"), Num(e, "y0"), Num(e, "z0"));
+			GameObject node = new GameObject("WP1_Node_" + n);
+			node.transform.SetParent(wp1.transform);
+			node.transform.position = v3;
+			Sensor("SB_" + n, v3, 10f);
+			if (e.GetAttribute("ACC") == "1") Sensor("Sensor_Acc_" + n, v3, 5f);
+			n++;
+		}
+
+		GameObject go = new GameObject("GUI");
+		go.AddComponent<iGUICode_SS0_0>();
+		go.AddComponent<iGUIRoot>();
+
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<camfollow>();
+
+		GameObject lgt = new GameObject("Directional Light");
+		lgt.transform.eulerAngles = new Vector3(50f, -30f, 0f);
+		lgt.AddComponent<lgt_Shadow>().g_lig_direct = lgt.AddComponent<Light>();
+	}
+
+	// First in every level with data: its Awake loads the tables (once) and the save.
+	// The prefabs that depend on the tables (cars, mines) are registered again once they are loaded.
+	static void Build_XML_DB()
+	{
+		GameObject go = new GameObject("XML_DB");
+		for (int i = 0; i < 5; i++) go.AddComponent<AudioSource>();
+		go.AddComponent<XML_DB>();
+		RegisterPrefabs();
+	}
+
+	static float Num(XmlElement e, string strAttr)
+	{
+		return float.Parse(e.GetAttribute(strAttr), CultureInfo.InvariantCulture);
+	}
+
+	static void Sensor(string strName, Vector3 v3, float fRadius)
+	{
+		GameObject go = new GameObject(strName);
+		go.transform.position = v3;
+		Collider col = go.AddComponent<Collider>();
+		col.isTrigger = true;
+		col.radius = fRadius;
+	}
+
+	//////////////////////////////////////////// prefabs ////////////////////////////////////////////
+	public static void RegisterPrefabs()
+	{
+		GameObject hit = Effect("Hit000", 1f);
+		GameObject bul = StandIn.CreatePrefab("BulletT2");
+		bul.AddComponent<bullet>().gobj_Hit000 = hit;
+		bul.AddComponent<Rigidbody>();
+		bul.AddComponent<AudioSource>();
+		bul.AddComponent<Renderer>();
+		// 300 units/s is 10 a frame: radius 3 with a car's 2 catches a straight pass.
+		bul.AddComponent<Collider>().radius = 3f;
+		StandIn.RegisterPrefab("PreFabWeap/BulletT2", bul);
+
+		foreach (string strType in new[] { "G", "A", "Z" })
+		{
+			GameObject mis = StandIn.CreatePrefab("Missile_" + strType);
+			mis.AddComponent<Missile>();
+			mis.AddComponent<Rigidbody>();
+			mis.AddComponent<Collider>().radius = 1f;
+			mis.AddComponent<AudioSource>();
+			mis.AddComponent<Renderer>();
+			StandIn.RegisterPrefab("PreFabWeap/Missile_" + strType, mis);
+		}
+
+		foreach (int nMine in Models(3))
+		{
+			GameObject mine = StandIn.CreatePrefab("Mine_" + nMine);
+			mine.AddComponent<Mine>();
+			mine.AddComponent<Collider>().radius = 1.5f;
+			mine.AddComponent<AudioSource>();
+			mine.AddComponent<Renderer>();
+			StandIn.RegisterPrefab("PreFabWeap/Mine_" + nMine, mine);
+		}
+
+		GameObject heli = StandIn.CreatePrefab("Heli_0");
+		heli.AddComponent<Renderer>();
+		heli.AddComponent<Collider>().radius = 3f;
+		StandIn.RegisterPrefab("PreFabWeap/Heli_0", heli);
+
+		for (int i = 0; i < XML_DB.g_lis_Car.Count; i++) StandIn.RegisterPrefab("PreFabCar/Car_" + i, Car(i));
+	}
+
+	// The model ids of one weapon kind in the weapon table (0 launcher, 2 gun, 3 mine); model 0 if the table is not loaded yet.
+	static List<int> Models(int nSelOne)
+	{
+		List<int> lis = new List<int>();
+		foreach (XML_DB.clsWeaponDetail w in XML_DB.g_lis_WeaponDetail)
+			if (w.nSelOne == nSelOne && !lis.Contains(w.nSeq)) lis.Add(w.nSeq);
+		if (lis.Count == 0) lis.Add(0);
+		return lis;
+	}
+
+	static GameObject Effect(string strName, float fLife)
+	{
+		GameObject go = StandIn.CreatePrefab(strName);
+		go.AddComponent<Renderer>();
+		go.AddComponent<AudioSource>();
+		go.AddComponent<Time2Del>().g_fTimeSec2Del = fLife;
+		return go;
+	}
+
+	static GameObject Part(GameObject parent, string strName, Vector3 v3Local)
+	{
+		GameObject go = StandIn.CreatePrefab(strName);
+		go.transform.SetParent(parent.transform);
+		go.transform.localPosition = v3Local;
+		return go;
+	}
+
+	// A race car: collider radius 2 round its centre, weapons placed so that their shots start
+	// outside it (bullets and missiles 10 ahead of the muzzle, mines dropped 5 behind).
+	static GameObject Car(int nCar)
+	{
+		GameObject car = StandIn.CreatePrefab("Car_" + nCar);
+		RCKit2 kit = car.AddComponent<RCKit2>();
+		car.AddComponent<VehicleControl>();
+		car.AddComponent<Rigidbody>().mass = 1500f;
+		car.AddComponent<Collider>().radius = 2f;
+
+		kit.Effect_Spark = Effect("Effect_Spark", 1f);
+		kit.Effect_Smoke_Small = Effect("Effect_Smoke_Small", 2f);
+		kit.Effect_Smoke_Small.AddComponent<followObj>();
+		kit.Effect_Smoke_Big = Effect("Effect_Smoke_Big", 3f);
+		kit.Effect_Final_Explo = Effect("Effect_Final_Explo", 3f);
+
+		GameObject body = Part(car, "Body", Vector3.zero);
+		body.AddComponent<Renderer>();
+		body.AddComponent<BodyClr>();
+		Part(car, "SwiftShadow", Vector3.zero).AddComponent<SwiftShadow>();
+
+		Collider front = Part(car, "FrontCube", new Vector3(0f, 0f, 4f)).AddComponent<Collider>();
+		front.isTrigger = true;
+		front.radius = 1.5f;
+		front.gameObject.AddComponent<FrontCube>();
+
+		GameObject shield = Part(car, "ShieldUp", Vector3.zero);
+		shield.AddComponent<ShieldUp>();
+		shield.AddComponent<Renderer>();
+
+		foreach (int nGun in Models(2))
+		{
+			for (int nSide = 0; nSide < 2; nSide++)
+			{
+				GameObject gun = Part(car, "Shoot_Gun_" + nGun + "_" + nSide, new Vector3(nSide == 0 ? -1f : 1f, 0.8f, 1.5f));
+				Shoot_Gun sg = gun.AddComponent<Shoot_Gun>();
+				sg.g_nModel_ID = nGun;
+				sg.g_nGunPosSide = nSide;
+				gun.AddComponent<Renderer>();
+				Spark(gun);
+			}
+			GameObject disp = Part(car, "SGun_Disp_" + nGun, new Vector3(0f, 0.8f, 1.5f));
+			disp.AddComponent<SGun_Disp>().g_nModel_ID = nGun;
+			disp.AddComponent<Renderer>();
+		}
+
+		foreach (int nLauncher in Models(0))
+		{
+			GameObject mis = Part(car, "Shoot_Missile_" + nLauncher, new Vector3(0f, 1.2f, 0f));
+			mis.AddComponent<Shoot_Missile>().g_nModel_ID = nLauncher;
+			mis.AddComponent<Renderer>();
+			Spark(mis);
+			GameObject disp = Part(car, "SMis_Disp_" + nLauncher, new Vector3(0f, 1.2f, 0f));
+			disp.AddComponent<SMis_Disp>().g_nModel_ID = nLauncher;
+			disp.AddComponent<Renderer>();
+		}
+
+		GameObject dropper = Part(car, "Shoot_Mine", new Vector3(0f, 0.3f, -5f));
+		dropper.AddComponent<Shoot_Mine>();
+		dropper.AddComponent<Renderer>();
+
+		List<Light> lisLight = new List<Light>();
+		for (int i = 0; i < 2; i++)
+		{
+			Light l = Part(car, "RedLight_" + i, new Vector3(i == 0 ? -0.8f : 0.8f, 0.6f, -2f)).AddComponent<Light>();
+			l.enabled = false;
+			lisLight.Add(l);
+		}
+		kit.RedLightsSpeedUp = lisLight.ToArray();
+
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject wheel = Part(car, "Wheel_" + i, new Vector3(i % 2 == 0 ? -1.2f : 1.2f, 0.4f, i < 2 ? 1.5f : -1.5f));
+			wheel.AddComponent<WheelRot>().g_nYTurn = i < 2 ? 1 : 0;
+			wheel.AddComponent<Renderer>();
+		}
+		return car;
+	}
+
+	static void Spark(GameObject parent)
+	{
+		GameObject spark = Part(parent, "FlameSpark", new Vector3(0f, 0f, 1f));
+		spark.AddComponent<FlameSpark>();
+		spark.AddComponent<Renderer>();
+	}
+}
