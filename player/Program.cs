@@ -2,11 +2,12 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using iGUI;
 
-static class Program
+public static class Program
 {
 	const string USAGE = "commands: frames N | click NAME [VALUE] | show NAME | gv I | level N | cars | drive ACCEL STEER | auto | quit";
 	static readonly CultureInfo INV = CultureInfo.InvariantCulture;
@@ -15,16 +16,31 @@ static class Program
 	{
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WWW_SERVER")))
 			Environment.SetEnvironmentVariable("WWW_SERVER", GameServer.Start(0).Url);
+		Run(Console.In, Console.Out);
+		return 0;
+	}
+
+	// Starts the game at level 0 and runs the commands read from input; the answers and the game's own output go to output.
+	public static void Run(TextReader input, TextWriter output)
+	{
+		TextWriter old = Console.Out;
+		Console.SetOut(output);
+		try { Commands(input); }
+		finally { Console.SetOut(old); }
+	}
+
+	static void Commands(TextReader input)
+	{
 		Levels.Register();
 		StandIn.LoadLevelNow(0);
 
-		string strLine = Console.ReadLine();
+		string strLine = input.ReadLine();
 		if (strLine == null)
 		{
 			Frames(300);
-			return 0;
+			return;
 		}
-		for (; strLine != null; strLine = Console.ReadLine())
+		for (; strLine != null; strLine = input.ReadLine())
 		{
 			string[] a = strLine.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			if (a.Length == 0) continue;
@@ -32,7 +48,6 @@ static class Program
 			try { Command(a); }
 			catch (Exception e) { Console.WriteLine("> " + a[0] + " failed: " + e.GetType().Name + ": " + e.Message); }
 		}
-		return 0;
 	}
 
 	static void Command(string[] a)

@@ -1,0 +1,46 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests
+{
+	[Fact]
+	public void Welcome_level_loads_the_garage_after_one_frame()
+	{
+		Play.Fresh();
+		Levels.Register();
+		StandIn.LoadLevelNow(0);
+		Assert.False(XML_DB.g_bLoad_Done);
+		Play.Frames(1);
+
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.True(XML_DB.g_bLoad_Done);
+		Assert.Contains(StandIn.SceneObjects, go => go.GetComponent<iGUICode_World>());
+		Assert.DoesNotContain(StandIn.SceneObjects, go => go.GetComponent<iGUICode_Welcome>());
+	}
+
+	[Fact]
+	public void Command_loop_runs_the_typed_commands_until_quit()
+	{
+		Play.Fresh();
+		StringWriter sw = new StringWriter();
+		Program.Run(new StringReader("frames 10\n\nclick image143\ngv 33\nshow intHorizontalSlider2\nshow nothing9\nfly\ngv 999\nquit\nframes 5\n"), sw);
+		string[] arrAnswer = sw.ToString().Split('\n').Where(s => s.StartsWith(">")).Select(s => s.TrimEnd('\r')).ToArray();
+
+		Assert.Equal(7, arrAnswer.Length);
+		Assert.Equal("> ran 10 frames, level 1, time 0.33 s", arrAnswer[0]);
+		Assert.Equal("> called iGUICode_World.image143_Click", arrAnswer[1]);
+		Assert.Equal("> gv 33 = 1", arrAnswer[2]);
+		Assert.StartsWith("> intHorizontalSlider2: iGUIIntHorizontalSlider enabled=True", arrAnswer[3]);
+		Assert.Equal("> no element nothing9", arrAnswer[4]);
+		Assert.StartsWith("> commands: frames N", arrAnswer[5]);
+		Assert.StartsWith("> gv failed: ArgumentOutOfRangeException", arrAnswer[6]);
+
+		// without any input it runs 300 frames and stops
+		Play.Fresh();
+		sw = new StringWriter();
+		Program.Run(new StringReader(""), sw);
+		Assert.Contains("> ran 300 frames, level 1, time 10.00 s", sw.ToString());
+	}
+}
