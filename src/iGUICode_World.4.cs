@@ -452,6 +452,37 @@ public partial class iGUICode_World : MonoBehaviour
 		print(www.text);
 	}
 
+	//--- buy buttons: the selected car (66 money, 67 money and points), the selected track (68, 69), the picked paint (95)
+	public void button66_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Car_Action((string)XML_DB.g_lis_BaseValue_S[114].sValue,(string)XML_DB.g_lis_BaseValue_S[80].sValue);
+	}
+
+	public void button67_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Car_Action((string)XML_DB.g_lis_BaseValue_S[114].sValue,(string)XML_DB.g_lis_BaseValue_S[81].sValue);
+	}
+
+	public void button68_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Scene_Action((string)XML_DB.g_lis_BaseValue_S[114].sValue,(string)XML_DB.g_lis_BaseValue_S[80].sValue);
+	}
+
+	public void button69_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Scene_Action((string)XML_DB.g_lis_BaseValue_S[114].sValue,(string)XML_DB.g_lis_BaseValue_S[81].sValue);
+	}
+
+	public void button95_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Car_Color_Action(1);
+	}
+
 	//--- ad pages: which ad the player asks for (Check_Admob_Click pays it out)
 	public void button31_ClickUp(iGUIButton caller)
 	{
