@@ -429,7 +429,7 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
             if (!string.IsNullOrEmpty(s)) lbl.label.text = s;
         }
         foreach (iGUIButton btn in g_lis_igui_btn) {
-            string s = XML_Get_ITEM_Text(btn.name, 0);
+            string s = XML_Get_ITEM_Text(btn.name, btn == button31 ? (int)XML_DB.g_lis_GV_I[55].nValue : 0);     // the shadow toggle shows its setting
             if (!string.IsNullOrEmpty(s)) btn.label.text = s;
         }
     }

@@ -502,10 +502,8 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         }
 
         if (_bSet == true) {
-            // The loop body writes the same single field on every pass, so the result equals one
-            // assignment of fSpeed.
             for (int i = 1; i < g_nTotalCar; i++) {
-                g_scpt_PlayerAI.g_f_CPU_Car_Speed_T2 = fSpeed;
+                g_list_scp_Player[i].g_f_CPU_Car_Speed_T2 = fSpeed;
             }
         }
     }
