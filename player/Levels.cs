@@ -157,7 +157,11 @@ public static class Levels
 		heli.AddComponent<Collider>().radius = 3f;
 		StandIn.RegisterPrefab("PreFabWeap/Heli_0", heli);
 
-		for (int i = 0; i < XML_DB.g_lis_Car.Count; i++) StandIn.RegisterPrefab("PreFabCar/Car_" + i, Car(i));
+		for (int i = 0; i < XML_DB.g_lis_Car.Count; i++)
+		{
+			StandIn.RegisterPrefab("PreFabCar/Car_" + i, Car(i, false));
+			StandIn.RegisterPrefab("PreFabCar/RCar_" + i, Car(i, true));
+		}
 	}
 
 	// The model ids of one weapon kind in the weapon table (0 launcher, 2 gun, 3 mine); model 0 if the table is not loaded yet.
@@ -189,19 +193,27 @@ public static class Levels
 
 	// A race car: collider radius 2 round its centre, weapons placed so that their shots start
 	// outside it (bullets and missiles 10 ahead of the muzzle, mines dropped 5 behind).
-	static GameObject Car(int nCar)
+	// The HUD's cars (Car_<i>) drive with RCKit2 on VehicleControl; RCar_<i> is the same car with RCar2 on RCCCarControllerV2.
+	static GameObject Car(int nCar, bool bRCC)
 	{
-		GameObject car = StandIn.CreatePrefab("Car_" + nCar);
-		RCKit2 kit = car.AddComponent<RCKit2>();
-		car.AddComponent<VehicleControl>();
+		GameObject car = StandIn.CreatePrefab((bRCC ? "RCar_" : "Car_") + nCar);
+		RCKit2 kit = bRCC ? null : car.AddComponent<RCKit2>();
+		RCar2 rcar = bRCC ? car.AddComponent<RCar2>() : null;
+		if (bRCC) car.AddComponent<RCCCarControllerV2>(); else car.AddComponent<VehicleControl>();
 		car.AddComponent<Rigidbody>().mass = 1500f;
 		car.AddComponent<Collider>().radius = 2f;
 
-		kit.Effect_Spark = Effect("Effect_Spark", 1f);
-		kit.Effect_Smoke_Small = Effect("Effect_Smoke_Small", 2f);
-		kit.Effect_Smoke_Small.AddComponent<followObj>();
-		kit.Effect_Smoke_Big = Effect("Effect_Smoke_Big", 3f);
-		kit.Effect_Final_Explo = Effect("Effect_Final_Explo", 3f);
+		GameObject spark = Effect("Effect_Spark", 1f), smoke = Effect("Effect_Smoke_Small", 2f);
+		GameObject big = Effect("Effect_Smoke_Big", 3f), explo = Effect("Effect_Final_Explo", 3f);
+		smoke.AddComponent<followObj>();
+		if (bRCC)
+		{
+			rcar.Effect_Spark = spark; rcar.Effect_Smoke_Small = smoke; rcar.Effect_Smoke_Big = big; rcar.Effect_Final_Explo = explo;
+		}
+		else
+		{
+			kit.Effect_Spark = spark; kit.Effect_Smoke_Small = smoke; kit.Effect_Smoke_Big = big; kit.Effect_Final_Explo = explo;
+		}
 
 		GameObject body = Part(car, "Body", Vector3.zero);
 		body.AddComponent<Renderer>();
@@ -255,7 +267,7 @@ public static class Levels
 			l.enabled = false;
 			lisLight.Add(l);
 		}
-		kit.RedLightsSpeedUp = lisLight.ToArray();
+		if (bRCC) rcar.RedLightsSpeedUp = lisLight.ToArray(); else kit.RedLightsSpeedUp = lisLight.ToArray();
 
 		for (int i = 0; i < 4; i++)
 		{

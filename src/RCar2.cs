@@ -178,6 +178,7 @@ public class RCar2 : MonoBehaviour {
 				num5 = num8;
 				num6 = num9;
 			}
+			g_f_FaceToTargetAngle = num5;
 			if (num3 < 2)
 			{
 				g_n_HitSide = 0;

@@ -18,6 +18,7 @@ public class RCCCarControllerV2 : MonoBehaviour
 	public int currentGear = 1;
 
 	float m_fSpeed;
+	float m_fRoad;
 
 	void Awake()
 	{
@@ -27,14 +28,18 @@ public class RCCCarControllerV2 : MonoBehaviour
 		if (!RearRightWheelCollider) RearRightWheelCollider = gameObject.AddComponent<WheelCollider>();
 	}
 
+	void Start()
+	{
+		m_fRoad = transform.position.y;
+	}
+
 	void Update()
 	{
 		float dt = Time.deltaTime;
 		float fAccel = Math.Max(-1f, Math.Min(1f, motorInput));
-		float fTarget = fAccel * maxspeed * Math.Max(1f, boostInput);
-		m_fSpeed = CarMotion.Toward(m_fSpeed, fTarget, (fAccel == 0f ? 20f : 40f) * dt);
+		m_fSpeed = CarMotion.Speed(m_fSpeed, fAccel, maxspeed * Math.Max(1f, boostInput), dt);
 		float fSteer = Math.Max(-1f, Math.Min(1f, FrontLeftWheelCollider.steerAngle / 30f));
-		CarMotion.Move(this, m_fSpeed, fSteer, dt);
+		CarMotion.Move(this, m_fSpeed, fSteer, m_fRoad, dt);
 
 		speed = Math.Abs(m_fSpeed);
 		CarMotion.Gear(m_fSpeed, maxspeed, 5, out currentGear, out motorRPM);

@@ -28,6 +28,12 @@ public class VehicleControl : MonoBehaviour
 	public float boost;
 
 	float m_fSpeed;
+	float m_fRoad;
+
+	void Start()
+	{
+		m_fRoad = transform.position.y;
+	}
 
 	void Update()
 	{
@@ -35,9 +41,8 @@ public class VehicleControl : MonoBehaviour
 		// Top speed: maxspeed, lowered to gP_f_maxspeed (the engine upgrade's value) when that is set.
 		float fTop = gP_f_maxspeed > 0f ? Math.Min(maxspeed, gP_f_maxspeed) : maxspeed;
 		float fAccel = Math.Max(-1f, Math.Min(1f, gC_f_accel));
-		float fTarget = fAccel * fTop * Math.Max(1f, boostInput);
-		m_fSpeed = CarMotion.Toward(m_fSpeed, fTarget, (fAccel == 0f ? 20f : 40f) * dt);
-		CarMotion.Move(this, m_fSpeed, Math.Max(-1f, Math.Min(1f, gC_f_steer)), dt);
+		m_fSpeed = CarMotion.Speed(m_fSpeed, fAccel, fTop * Math.Max(1f, boostInput), dt);
+		CarMotion.Move(this, m_fSpeed, Math.Max(-1f, Math.Min(1f, gC_f_steer)), m_fRoad, dt);
 
 		speed = Math.Abs(m_fSpeed);
 		CarMotion.Gear(m_fSpeed, fTop, carSetting.gears.Length - 1, out currentGear, out motorRPM);
@@ -49,21 +54,27 @@ public class VehicleControl : MonoBehaviour
 // Shared by VehicleControl and RCCCarControllerV2.
 public static class CarMotion
 {
-	public static float Toward(float v, float target, float step)
+	// Speed (km/h) toward accel x top speed, in reverse at most 60 km/h: 40 km/h a second on the throttle,
+	// 80 braking (accel against the motion), 20 coasting.
+	public static float Speed(float v, float fAccel, float fTop, float dt)
 	{
-		return v < target ? Math.Min(target, v + step) : Math.Max(target, v - step);
+		float fTarget = fAccel * (fAccel < 0f ? Math.Min(fTop, 60f) : fTop);
+		float fRate = fAccel == 0f ? 20f : (fAccel * v < 0f ? 80f : 40f);
+		return v < fTarget ? Math.Min(fTarget, v + fRate * dt) : Math.Max(fTarget, v - fRate * dt);
 	}
 
 	// Yaws with steer (-1..1, full turn rate 90 deg/s from 30 km/h up), then sets the Rigidbody's velocity along forward.
-	public static void Move(Component car, float fSpeed, float fSteer, float dt)
+	// There is no ground collider: the road is level at fRoad (the height the car started at); a car lifted off it
+	// (AddForce) falls back under gravity, and nothing pushes it down through it.
+	public static void Move(Component car, float fSpeed, float fSteer, float fRoad, float dt)
 	{
 		float fRate = 90f * Math.Min(1f, Math.Abs(fSpeed) / 30f) * Math.Sign(fSpeed);
 		if (fSteer != 0f && fRate != 0f) car.transform.Rotate(new Vector3(0f, fSteer * fRate * dt, 0f), Space.World);
 		Vector3 v = car.transform.forward * (fSpeed / 3.6f);
 		Rigidbody rb = car.GetComponent<Rigidbody>();
-		if (rb)
+		if (rb && dt > 0f)
 		{
-			v.y = rb.velocity.y;
+			v.y = Math.Max(rb.velocity.y - 9.81f * dt, Math.Min(0f, (fRoad - car.transform.position.y) / dt));
 			rb.velocity = v;
 		}
 		else car.transform.position = car.transform.position + v * dt;
