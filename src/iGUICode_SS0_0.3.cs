@@ -398,6 +398,7 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
             scp.g_nItem_Shield = XML_DB.g_lis_GV_I[7].nValue;
         }
         scp.Update_Inside_Property();
+        gDat_Battle.g_lis_gameobj.Add(gobj);    // the guns' target list
 
         if (nSlot < gobjs_Car.Length) {
             gobjs_Car[nSlot] = gobj;
