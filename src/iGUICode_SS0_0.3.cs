@@ -323,13 +323,8 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         g_scpt_PlayerAI = g_list_scp_Player[0];
         // The stand-in has no touch or tilt input, so the player's car steers itself; its weapons stay on the HUD.
         g_scpt_PlayerAI.g_b_PlayerAutoRun = true;
-        g_scpt_PlayerAI.g_nItem_Gun = XML_DB.g_lis_GV_I[1].nValue;
-        g_scpt_PlayerAI.g_nItem_Speed = XML_DB.g_lis_GV_I[2].nValue;
-        g_scpt_PlayerAI.g_nItem_Missile = XML_DB.g_lis_GV_I[3].nValue;
-        g_scpt_PlayerAI.g_nItem_Mine = XML_DB.g_lis_GV_I[4].nValue;
         g_scpt_PlayerAI.g_nItem_Missile_AIR = XML_DB.g_lis_GV_I[5].nValue;
         g_scpt_PlayerAI.g_nItem_Missile_ZEUS = XML_DB.g_lis_GV_I[6].nValue;
-        g_scpt_PlayerAI.g_nItem_Shield = XML_DB.g_lis_GV_I[7].nValue;
         g_scpt_PlayerAI.g_nItem_Gun_S = XML_DB.g_lis_GV_I[10].nValue;
 
         camfollow[] arrCam = FindObjectsOfType(typeof(camfollow)) as camfollow[];
@@ -389,14 +384,12 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         scp.g_nWD_L_Rocket_Z = cd.nWD_L_Rocket_SRKM_Sky;
         scp.g_nWD_L_Gun = cd.nWD_L_Gun;
         scp.g_nWD_L_Mine = cd.nWD_L_Mine;
-        if (!bPlayer) {
-            // Computer cars start with the same stock of items as the player.
-            scp.g_nItem_Gun = XML_DB.g_lis_GV_I[1].nValue;
-            scp.g_nItem_Speed = XML_DB.g_lis_GV_I[2].nValue;
-            scp.g_nItem_Missile = XML_DB.g_lis_GV_I[3].nValue;
-            scp.g_nItem_Mine = XML_DB.g_lis_GV_I[4].nValue;
-            scp.g_nItem_Shield = XML_DB.g_lis_GV_I[7].nValue;
-        }
+        // Every car starts with the player's stock of items (the player's car also gets AIR, ZEUS and Gun S in Create_Cars).
+        scp.g_nItem_Gun = XML_DB.g_lis_GV_I[1].nValue;
+        scp.g_nItem_Speed = XML_DB.g_lis_GV_I[2].nValue;
+        scp.g_nItem_Missile = XML_DB.g_lis_GV_I[3].nValue;
+        scp.g_nItem_Mine = XML_DB.g_lis_GV_I[4].nValue;
+        scp.g_nItem_Shield = XML_DB.g_lis_GV_I[7].nValue;
         scp.Update_Inside_Property();
         gDat_Battle.g_lis_gameobj.Add(gobj);    // the guns' target list
 
