@@ -81,8 +81,9 @@ public static class Levels
 		}
 
 		GameObject go = new GameObject("GUI");
-		go.AddComponent<iGUICode_SS0_0>();
+		go.AddComponent<iGUICode_SS0_0>().bgmMusic = go.AddComponent<AudioSource>();
 		go.AddComponent<iGUIRoot>();
+		new GameObject("TouchlessInput").AddComponent<TouchlessInput>();
 
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -91,7 +92,9 @@ public static class Levels
 
 		GameObject lgt = new GameObject("Directional Light");
 		lgt.transform.eulerAngles = new Vector3(50f, -30f, 0f);
-		lgt.AddComponent<lgt_Shadow>().g_lig_direct = lgt.AddComponent<Light>();
+		Light light = lgt.AddComponent<Light>();
+		light.shadows = LightShadows.Hard;
+		lgt.AddComponent<lgt_Shadow>().g_lig_direct = light;
 	}
 
 	// First in every level with data: its Awake loads the tables (once) and the save.
@@ -283,5 +286,20 @@ public static class Levels
 		GameObject spark = Part(parent, "FlameSpark", new Vector3(0f, 0f, 1f));
 		spark.AddComponent<FlameSpark>();
 		spark.AddComponent<Renderer>();
+	}
+}
+
+// The user's hands on a machine without touch or tilt: once the race has created the player's car,
+// it steers itself (the `drive` command takes over). Placed after the HUD, so it acts in the frame the cars appear.
+public class TouchlessInput : MonoBehaviour
+{
+	void Update()
+	{
+		foreach (RCKit2 k in FindObjectsOfType(typeof(RCKit2)) as RCKit2[])
+			if (k.g_bPlayerControl)
+			{
+				k.g_b_PlayerAutoRun = true;
+				enabled = false;
+			}
 	}
 }

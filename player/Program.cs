@@ -9,7 +9,7 @@ using iGUI;
 
 public static class Program
 {
-	const string USAGE = "commands: frames N | click NAME [VALUE] | show NAME | gv I | level N | cars | drive ACCEL STEER | auto | quit";
+	const string USAGE = "commands: frames N | click NAME [VALUE] | show NAME | gv I [V] | level N | cars | drive ACCEL STEER | auto | quit";
 	static readonly CultureInfo INV = CultureInfo.InvariantCulture;
 
 	public static int Main(string[] args)
@@ -56,9 +56,14 @@ public static class Program
 		if (strCmd == "frames" && a.Length == 2) Frames(int.Parse(a[1], INV));
 		else if (strCmd == "click" && (a.Length == 2 || a.Length == 3)) Click(a[1], a.Length == 3 ? a[2] : null);
 		else if (strCmd == "show" && a.Length == 2) Show(a[1]);
-		else if (strCmd == "gv" && a.Length == 2)
+		else if (strCmd == "gv" && (a.Length == 2 || a.Length == 3))
 		{
 			int n = int.Parse(a[1], INV);
+			if (a.Length == 3)
+			{
+				XML_DB.g_lis_GV_I[n].nValue = int.Parse(a[2], INV);
+				XML_DB.GV_Save();
+			}
 			Console.WriteLine("> gv " + n + " = " + (int)XML_DB.g_lis_GV_I[n].nValue);
 		}
 		else if (strCmd == "level" && a.Length == 2)
@@ -102,6 +107,13 @@ public static class Program
 	static void Click(string strName, string strValue)
 	{
 		const BindingFlags BF = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		// iGUI takes no click on an element that is switched off or greyed.
+		iGUIElement elNamed = FindElement(strName);
+		if (elNamed && (!elNamed.enabled || elNamed.passive))
+		{
+			Console.WriteLine("> " + strName + " is " + (elNamed.enabled ? "greyed" : "off") + ", not clicked");
+			return;
+		}
 		List<string> lisCalled = new List<string>();
 		foreach (MonoBehaviour mb in GuiCodes())
 			foreach (string strEvent in new[] { "_ClickDown", "_ClickUp", "_Click", "_DragEnd" })

@@ -170,11 +170,6 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
     float g_fMap_Mid_X, g_fMap_Mid_Y, g_fMap_Mid_X_Ratio = 1f, g_fMap_Mid_Y_Ratio = 1f;
     float RPMNeedleRotation, KMHNeedleRotation, smoothedNeedleRotation;
 
-    void Awake() {
-        // Elements are bound by iGUIRoot after this Awake: nothing here may touch them.
-        if (!bgmMusic) bgmMusic = gameObject.AddComponent<AudioSource>();
-    }
-
     void Update() {
         if (!XML_DB.g_bLoad_Done || !gDat_Battle.g_bLoad_Done) return;
         if (g_nInitPlay) {
@@ -321,8 +316,6 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
             Create_One_Car(i, (nPlayerCar + i) % XML_DB.g_lis_Car.Count, i == 0);
 
         g_scpt_PlayerAI = g_list_scp_Player[0];
-        // The stand-in has no touch or tilt input, so the player's car steers itself; its weapons stay on the HUD.
-        g_scpt_PlayerAI.g_b_PlayerAutoRun = true;
         g_scpt_PlayerAI.g_nItem_Missile_AIR = XML_DB.g_lis_GV_I[5].nValue;
         g_scpt_PlayerAI.g_nItem_Missile_ZEUS = XML_DB.g_lis_GV_I[6].nValue;
         g_scpt_PlayerAI.g_nItem_Gun_S = XML_DB.g_lis_GV_I[10].nValue;
@@ -481,5 +474,12 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         g_nFB_Share_Status = 1;
         button16.passive = true;
         Publish_Image_On_Facebook();
+    }
+
+    // Result screen: back to the garage.
+    public void button17_ClickUp(iGUIButton caller) {
+        if (!container2.enabled) return;
+        XML_DB.SndEffect_Play(4);
+        Application.LoadLevel(1);
     }
 }       // iGUICode_SS0_0 class END

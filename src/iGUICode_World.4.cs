@@ -483,6 +483,13 @@ public partial class iGUICode_World : MonoBehaviour
 		Car_Color_Action(1);
 	}
 
+	//--- race button: the race on the selected track (GV_I[51]), shown only for an owned track
+	public void button16_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		Application.LoadLevel(2);
+	}
+
 	//--- ad pages: which ad the player asks for (Check_Admob_Click pays it out)
 	public void button31_ClickUp(iGUIButton caller)
 	{

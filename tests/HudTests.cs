@@ -206,6 +206,12 @@ public class HudTests
 		XML_DB.g_bLoad_Done = false;
 		new GameObject("XML_DB").AddComponent<XML_DB>();
 		Assert.Equal(5300, (int)XML_DB.g_lis_GV_I[0].nValue);
+
+		// the result screen's button17 goes back to the garage, which shows the prize in the money
+		Click(gui, "button17");
+		Play.Frames(2);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.StartsWith("¤5,300", GameObject.Find("GUI").GetComponent<iGUICode_World>().labelMoney.label.text);
 	}
 
 	[Fact]
@@ -213,6 +219,9 @@ public class HudTests
 	{
 		iGUICode_SS0_0 gui = Race(2);
 		Play.Frames(100);
+		Click(gui, "button17");         // no result screen yet: the race goes on
+		Play.Frames(1);
+		Assert.Equal(2, Application.loadedLevel);
 		Player(gui).g_bRun = false;
 		Play.Frames(1);
 		Assert.True(El(gui, "container2").enabled);

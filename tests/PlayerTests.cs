@@ -43,4 +43,26 @@ public class PlayerTests
 		Program.Run(new StringReader(""), sw);
 		Assert.Contains("> ran 300 frames, level 1, time 10.00 s", sw.ToString());
 	}
+
+	[Fact]
+	public void Garage_race_button_starts_the_set_mode_on_an_owned_track_and_off_or_greyed_buttons_take_no_click()
+	{
+		Play.Fresh();
+		StringWriter sw = new StringWriter();
+		Program.Run(new StringReader("frames 2\ngv 0 0\nclick button131\nclick image235\nclick button127\nclick intHorizontalSlider1 2\n"
+			+ "click button16\nclick intHorizontalSlider1 1\ngv 50 2\nclick button16\nframes 2\nquit\n"), sw);
+		string strOut = sw.ToString();
+
+		Assert.Contains("> button127 is greyed, not clicked", strOut);
+		Assert.Contains("> button16 is off, not clicked", strOut);
+		Assert.Contains("> gv 50 = 2", strOut);
+		Assert.Contains("> called iGUICode_World.button16_ClickUp", strOut);
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Equal(0, (int)XML_DB.g_lis_GV_I[0].nValue);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(RCKit2)));    // mode 2: the player's car alone
+
+		XML_DB.g_bLoad_Done = false;
+		new GameObject("XML_DB").AddComponent<XML_DB>();
+		Assert.Equal(2, (int)XML_DB.g_lis_GV_I[50].nValue);
+	}
 }
