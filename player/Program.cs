@@ -9,7 +9,7 @@ using iGUI;
 
 public static class Program
 {
-	const string USAGE = "commands: frames N | click NAME [VALUE] | show NAME | gv I [V] | level N | cars | drive ACCEL STEER | auto | quit";
+	const string USAGE = "commands: frames N | click NAME [VALUE] | show NAME | gv I [V] | away N | level N | cars | drive ACCEL STEER | auto | quit";
 	static readonly CultureInfo INV = CultureInfo.InvariantCulture;
 
 	public static int Main(string[] args)
@@ -65,6 +65,12 @@ public static class Program
 				XML_DB.GV_Save();
 			}
 			Console.WriteLine("> gv " + n + " = " + (int)XML_DB.g_lis_GV_I[n].nValue);
+		}
+		else if (strCmd == "away" && a.Length == 2)
+		{
+			// The user leaves the app N seconds (following the ad on screen) and comes back.
+			welvitra_adv_work.Away(long.Parse(a[1], INV));
+			Console.WriteLine("> away " + a[1] + " s, back in the app");
 		}
 		else if (strCmd == "level" && a.Length == 2)
 		{

@@ -600,10 +600,11 @@ public partial class iGUICode_World : MonoBehaviour
                     this.Show_Car(orgname, false);
                     count++;
                 }
-                orgname = XML_DB.g_lis_BaseValue_S[0x4e].sValue + XML_DB.g_lis_GV_I[0x21].nValue;
-                this.Show_Car(orgname, true);
-                this.sel_car();
-                this.Car_Skin_Init();
+                this.intHorizontalSlider2.setValueSilent((int)XML_DB.g_lis_GV_I[0x21].nValue + 1);
+                this.intHorizontalSlider2_DragEnd(this.intHorizontalSlider2);
+                this.intHorizontalSlider1.setValueSilent((int)XML_DB.g_lis_GV_I[0x33].nValue + 1);
+                this.intHorizontalSlider1_DragEnd(this.intHorizontalSlider1);
+                this.Update_Label_moeny_now();
                 this.label226.label.text = this.XML_Get_ITEM_Text("label226", 4);
             }
             else

@@ -523,4 +523,11 @@ public partial class iGUICode_World : MonoBehaviour
 		button71.passive = true;
 		welvitra_adv_work.Act_Show_InterAd();
 	}
+
+	//--- share: the story goes out through the Facebook wrapper (Check_Admob_Click rewards it once posted)
+	public void button57_ClickUp(iGUIButton caller)
+	{
+		XML_DB.SndEffect_Play(0);
+		welvitra_fb_work.Act_PostStory();
+	}
 }

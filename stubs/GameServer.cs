@@ -14,8 +14,7 @@ using System.Xml;
 public class GameServer
 {
 	public string Url { get; private set; }
-	// The hash salt the real server shares with the game (XML_DB S[235]). Null: a hash is only checked to be lower-case hex MD5.
-	public string Salt;
+	string g_str_Salt;	// the hash salt the server shares with the game, from its data (salt.txt)
 
 	HttpListener g_Listener;
 	Thread g_Thread;
@@ -68,6 +67,7 @@ public class GameServer
 	void LoadData(string strDir)
 	{
 		g_bytes_Blank = File.ReadAllBytes(Path.Combine(strDir, "blank.png"));
+		g_str_Salt = File.ReadAllText(Path.Combine(strDir, "salt.txt")).Trim();
 		XmlDocument doc = new XmlDocument();
 		doc.Load(Path.Combine(strDir, "gpic.xml"));
 		XmlElement root = doc.DocumentElement;
@@ -174,10 +174,6 @@ public class GameServer
 
 	bool HashOK(string strHash, string strBody)
 	{
-		if (string.IsNullOrEmpty(strHash)) return false;
-		if (Salt != null) return strHash == Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(strBody + Salt)));
-		if (strHash.Length != 32) return false;
-		foreach (char c in strHash) if (!((c >= '0' && c <= '9') || (c >= 'a' && c <= 'f'))) return false;
-		return true;
+		return strHash == Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(strBody + g_str_Salt)));
 	}
 }

@@ -13,13 +13,6 @@ public class GarageTests
 		Play.Fresh();
 		XML_DB.g_strUDID = "";
 		XML_DB.g_bPost_GameInit = true;	// no game-init post unless a test asks for one
-		welvitra_adv_work.g_n_InterLeaveApp = welvitra_adv_work.g_n_InterPresentScreen = welvitra_adv_work.g_n_BannerLeaveApp = 0;
-		welvitra_adv_work.g_l_time_app_pause = welvitra_adv_work.g_l_time_app_resume = 0;
-		welvitra_adv_work.g_f_Time2ReloadInterAdv = 0f;
-		welvitra_adv_work.g_lis_Asked.Clear();
-		welvitra_fb_work.g_str_User_ID = "";
-		welvitra_fb_work.g_n_storypost = 0;
-		welvitra_fb_work.g_lis_Asked.Clear();
 	}
 
 	// The garage level as the program loads it.
@@ -55,14 +48,15 @@ public class GarageTests
 	static string S(int n) { return (string)XML_DB.g_lis_BaseValue_S[n].sValue; }
 	static Renderer ShowCar(int n) { return GameObject.FindWithTag(S(78) + n).GetComponent<Renderer>(); }
 
-	// The ad stand-in reports the app left for the ad and came back nSec seconds later.
-	static void AdReturn(long nSec, bool bBanner = false)
+	// The player's commands on the program's levels; returns what it printed.
+	static string Run(string strCommands)
 	{
-		if (bBanner) welvitra_adv_work.g_n_BannerLeaveApp = 1;
-		else welvitra_adv_work.g_n_InterLeaveApp = 1;
-		welvitra_adv_work.g_l_time_app_pause = 1000;
-		welvitra_adv_work.g_l_time_app_resume = 1000 + nSec;
+		StringWriter sw = new StringWriter();
+		Program.Run(new StringReader(strCommands + "quit\n"), sw);
+		return sw.ToString();
 	}
+
+	static iGUICode_World Gui() { return GameObject.Find("GUI").GetComponent<iGUICode_World>(); }
 
 	[Fact]
 	public void Browsing_cars_shows_only_the_selected_car_and_the_arrows_it_allows()
@@ -228,13 +222,13 @@ public class GarageTests
 	{
 		Fresh();
 		Garage();
-		welvitra_fb_work.g_lis_Asked.Clear();
+		welvitra_fb_work.Act_LoadUserData();
 		int[] arrDaily = { 26, 27, 28, 29, 30, 31, 41, 46, 68 };
 		foreach (int n in arrDaily) SetGV(n, 5);
 		SetGV(0, 1234);
 		Garage();
 		foreach (int n in arrDaily) Assert.Equal(5, GV(n));
-		Assert.DoesNotContain("Logout", welvitra_fb_work.g_lis_Asked);
+		Assert.True(welvitra_fb_work.Act_Check_Valid_ID());
 
 		int nToday = GV(32);
 		SetGV(32, nToday - 86400);
@@ -242,28 +236,25 @@ public class GarageTests
 		foreach (int n in arrDaily) Assert.Equal(0, GV(n));
 		Assert.Equal(nToday, GV(32));
 		Assert.Equal(1234, GV(0));
-		Assert.Contains("Logout", welvitra_fb_work.g_lis_Asked);
+		Assert.False(welvitra_fb_work.Act_Check_Valid_ID());	// signed out
 	}
 
-	// interstitial (button71): 200 money and 1 point after 15 s away; banner: 1 point after 10 s
+	// interstitial (button71): 200 money and 1 point after 15 s away; banner (shown after a short interstitial): 1 point after 10 s
 	[Theory]
-	[InlineData(false, 15, 5200, 11)]
-	[InlineData(false, 14, 5000, 10)]
-	[InlineData(true, 10, 5000, 11)]
-	[InlineData(true, 9, 5000, 10)]
-	public void An_ad_pays_its_reward_only_after_the_required_seconds_away(bool bBanner, int nSec, int nMoney, int nPoints)
+	[InlineData("", 15, 5200, 11)]
+	[InlineData("", 14, 5000, 10)]
+	[InlineData("away 5\nframes 1\n", 10, 5000, 11)]
+	[InlineData("away 5\nframes 1\n", 9, 5000, 10)]
+	public void An_ad_pays_its_reward_only_after_the_required_seconds_away(string strFirst, int nSec, int nMoney, int nPoints)
 	{
 		Fresh();
-		iGUICode_World w = Garage();
-		if (!bBanner) Click(w, "button71");
-		AdReturn(nSec, bBanner);
-		Play.Frames(2);
+		Run("frames 2\nclick button71\n" + strFirst + "away " + nSec + "\nframes 2\n");
+		iGUICode_World w = Gui();
 
 		Assert.Equal(new[] { nMoney, nPoints }, new[] { GV(0), GV(22) });
 		bool bPaid = nPoints == 11;
-		if (bBanner) Assert.Equal(bPaid ? w.container19 : w.container24, new[] { w.container19, w.container24 }.Single(c => c.enabled));
+		if (strFirst != "") Assert.Equal(bPaid ? w.container19 : w.container24, new[] { w.container19, w.container24 }.Single(c => c.enabled));
 		else Assert.Equal(bPaid ? "Reward received" : "Watch the whole ad for the reward", w.label126.label.text);
-		Assert.Equal(0, welvitra_adv_work.g_n_InterLeaveApp);
 	}
 
 	[Fact]
@@ -283,16 +274,18 @@ public class GarageTests
 		StandIn.Reachable = true;
 		Play.Frames(1);
 		Assert.False(w.button143.enabled);
-		welvitra_adv_work.g_f_Time2ReloadInterAdv = 5f;
-		Play.Frames(1);
+		Assert.StartsWith("Loading ad", w.label227.label.text);
+		Play.Frames(150);	// the ad loads for 5 s of game time
 		Assert.True(w.button143.enabled);
 		Click(w, "button143");
-		Assert.Contains("Show_InterAd", welvitra_adv_work.g_lis_Asked);
-
-		AdReturn(14);
+		welvitra_adv_work.Away(14);
 		Play.Frames(1);
 		Assert.Equal(1, (int)XML_DB.g_lis_Car[2].EnB);
-		AdReturn(15);
+		Assert.False(w.button143.enabled);
+		Play.Frames(150);
+		Assert.True(w.button143.enabled);
+		Click(w, "button143");
+		welvitra_adv_work.Away(15);
 		Play.Frames(1);
 		Assert.Equal(0, (int)XML_DB.g_lis_Car[2].EnB);
 		Assert.Equal("Unlocked", w.label227.label.text);
@@ -300,16 +293,16 @@ public class GarageTests
 		Assert.True(w.button66.enabled && w.button66.passive);
 	}
 
+	// button57 posts the story once signed in (button140 signs in); the share is rewarded once
 	[Fact]
 	public void A_posted_story_gives_one_FB_point_once()
 	{
 		Fresh();
-		iGUICode_World w = Garage();
-		welvitra_fb_work.g_n_storypost = 1;
-		Play.Frames(3);
+		string strOut = Run("frames 2\nclick button57\nframes 2\ngv 23\nclick button140\nclick button57\nframes 3\nclick button57\n");
+		iGUICode_World w = Gui();
+		Assert.Contains("> gv 23 = 0", strOut);
+		Assert.Contains("> button57 is off, not clicked", strOut);
 		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { GV(21), GV(23), GV(28), GV(47) });
-		Assert.Equal(2, welvitra_fb_work.g_n_storypost);
-		Assert.False(w.button57.enabled);
 		Assert.True(w.container19.enabled);
 		Assert.Equal("Thanks for sharing: +1 FB point", w.labelRankInput.label.text);
 	}
@@ -323,10 +316,6 @@ public class GarageTests
 		try
 		{
 			iGUICode_World w = Garage();
-			srv.Salt = S(235);
-			Click(w, "button140");
-			Assert.Equal("Connecting", w.label226.label.text);	// not signed in
-			welvitra_fb_work.g_str_User_ID = "fb-42";
 			StandIn.Reachable = false;
 			Click(w, "button141");
 			Assert.Equal("No internet connection", w.label226.label.text);
@@ -335,20 +324,22 @@ public class GarageTests
 			Play.Frames(1);
 			Assert.Equal("No backup found", w.label226.label.text);
 
-			XML_DB.lis_CarData[1].nLock = 0;
+			w = Garage();
 			Click(w, "button140");
 			Play.Frames(1);
 			Assert.Equal("Backup done", w.label226.label.text);
 			Assert.False(w.button140.enabled);
 
-			SetGV(0, 7);
-			XML_DB.lis_CarData[1].nLock = 1;
+			Click(w, "image143");
+			Click(w, "button66");
 			XML_DB.g_strUDID = "other-device-1";
 			Click(w, "button141");
 			Play.Frames(1);
 			Assert.Equal("Restore done", w.label226.label.text);
 			Assert.Equal(5000, GV(0));
-			Assert.Equal(0, XML_DB.lis_CarData[1].nLock);
+			Assert.Equal(1, XML_DB.lis_CarData[1].nLock);
+			Assert.StartsWith(5000.ToString("c0"), w.labelMoney.label.text);
+			Assert.Equal(1f, w.intHorizontalSlider2.value);
 			Assert.Equal(SystemInfo.deviceModel + SystemInfo.graphicsDeviceName + SystemInfo.graphicsDeviceVendor, XML_DB.g_strUDID);
 		}
 		finally { srv.Stop(); }
@@ -369,7 +360,6 @@ public class GarageTests
 		try
 		{
 			Garage();
-			srv.Salt = S(235);
 			SetGV(0, 99999);
 			XML_DB.g_strUDID = strFileUDID;
 			XML_DB.GV_Save();

@@ -16,12 +16,7 @@ public class HudTests
 		Play.Fresh();
 		NetCoreWork.g_lis_RoomMemeber.Clear();
 		NetCoreWork.g_lis_Sent.Clear();
-		welvitra_fb_work.g_lis_Asked.Clear();
-		welvitra_fb_work.g_n_imagepost = welvitra_fb_work.g_n_imagepostfail = 0;
 		welvitra_iap_work.g_lis_Asked.Clear();
-		welvitra_adv_work.g_lis_Asked.Clear();
-		welvitra_adv_work.g_n_InterLeaveApp = welvitra_adv_work.g_n_InterPresentScreen = 0;
-		welvitra_adv_work.g_l_time_app_pause = welvitra_adv_work.g_l_time_app_resume = 0;
 		XML_DB.g_b_GameInsideIAP = false;
 		XML_DB.g_n_ADBuyItemCur = 0;
 		Levels.Register();
@@ -247,10 +242,7 @@ public class HudTests
 		XML_DB.g_b_GameInsideIAP = false;
 		Click(gui, "image38");
 		Play.Frames(1);
-		Assert.Equal(new[] { "Start_InterAd", "Show_InterAd" }, welvitra_adv_work.g_lis_Asked);
-		welvitra_adv_work.g_n_InterLeaveApp = 1;
-		welvitra_adv_work.g_l_time_app_pause = 1000;
-		welvitra_adv_work.g_l_time_app_resume = 1010;
+		welvitra_adv_work.Away(10);
 		Play.Frames(1);
 		Assert.Equal(6, (int)p.g_nItem_Mine);
 		Assert.Equal("6", Text(gui, "button13"));
@@ -269,19 +261,19 @@ public class HudTests
 		RCKit2 p = Player(gui);
 		Click(gui, "image35");
 		Play.Frames(1);
-		welvitra_adv_work.g_n_InterLeaveApp = 1;
-		welvitra_adv_work.g_l_time_app_resume = 9;
+		welvitra_adv_work.Away(9);
 		Play.Frames(1);
 		Assert.Equal(3, (int)p.g_nItem_Speed);
 		Assert.Equal("Ad closed too early, no reward", Text(gui, "label60"));
 
 		XML_DB.g_n_ADBuyItemCur = 3;
-		welvitra_adv_work.g_lis_Asked.Clear();
 		Click(gui, "button29");
 		Assert.Equal("No more ad rewards", Text(gui, "label60"));
 		Click(gui, "image35");
 		Play.Frames(1);
-		Assert.Empty(welvitra_adv_work.g_lis_Asked);
+		welvitra_adv_work.Away(20);
+		Play.Frames(1);
+		Assert.Equal(3, (int)p.g_nItem_Speed);
 
 		welvitra_iap_work.g_n_complete = welvitra_iap_work.g_n_post_pass = 1;
 		welvitra_iap_work.g_str_server_verify = "{sku:com.wellador.armoredcar2deluxe.1usditems}";
@@ -311,7 +303,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Result_screenshot_is_previewed_and_shared_with_one_retry()
+	public void Result_screenshot_is_previewed_and_shared_retrying_until_signed_in()
 	{
 		iGUICode_SS0_0 gui = Race(2, () => XML_DB.g_lis_Scene[0].PrizeType1 = "100_300");
 		Play.Frames(1);
@@ -324,12 +316,9 @@ public class HudTests
 		Assert.Equal(Screen.width, El(gui, "image33").image.width);
 
 		Click(gui, "button16");
-		Assert.Single(welvitra_fb_work.g_lis_Asked, s => s.StartsWith("PostImage "));
-		welvitra_fb_work.g_n_imagepostfail = 1;
 		Play.Frames(1);
-		Assert.Equal(2, welvitra_fb_work.g_lis_Asked.Count(s => s.StartsWith("PostImage ")));
-		Assert.StartsWith("Retry ( 1 )", Text(gui, "button16"));
-		welvitra_fb_work.g_n_imagepost = 1;
+		Assert.StartsWith("Retry ( 1 )", Text(gui, "button16"));	// not signed in: the post fails and is sent again
+		welvitra_fb_work.Act_LoadUserData();	// as the garage's button140 signs in
 		Play.Frames(1);
 		Assert.Equal(1, (int)XML_DB.g_lis_GV_I[23].nValue);
 		Play.Frames(25);

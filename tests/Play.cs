@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the stand-in engine afresh, with its own save folder.
+// Each test starts the stand-in engine and the ad and Facebook wrappers afresh, with its own save folder.
 static class Play
 {
 	public static void Fresh()
@@ -15,6 +15,9 @@ static class Play
 		StandIn.Reset();
 		XML_DB.g_bLoad_Done = false;
 		gDat_Battle.g_bLoad_Done = false;
+		welvitra_adv_work.Reset();
+		welvitra_fb_work.Act_Logout();
+		welvitra_fb_work.g_n_storypost = welvitra_fb_work.g_n_imagepost = welvitra_fb_work.g_n_imagepostfail = welvitra_fb_work.g_n_loginFail = 0;
 	}
 
 	public static void Frames(int n)
