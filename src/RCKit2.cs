@@ -1791,7 +1791,7 @@ public partial class RCKit2 : MonoBehaviour
                 }
                 // P0 of the next waypoint sets the AI's target speed, in the same units as speed
                 // here (velocity × 3).
-                g_fTargetSpeed = gDat_Battle.lis_WayPoint[wp_ID].P0;
+                g_fTargetSpeed = gDat_Battle.lis_WayPoint[wp_ID].P0 * (g_bPlayerControl ? 1f : g_f_CPU_Car_Speed_T2);
                 wp_ID_Next = wp_ID;
                 int nNextWPID = 0;
                 if (g_bClockWise)

@@ -280,7 +280,7 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
             item.fRacLength = Race_Progress(lis[i]);
             item.img_Pic.setEnabled(true);
             item.lblName.label.text = (i + 1) + ". " + item.strParticiptant;
-            item.lblScore.label.text = ((int)t / 60).ToString("00") + ":" + (t % 60f).ToString("00.00");
+            item.lblScore.label.text = lis[i].g_bRun ? "" : ((int)t / 60).ToString("00") + ":" + (t % 60f).ToString("00.00");     // no finish time yet
         }
 
         // Prize, paid once (the stage is now 3): mode 2 at the target distance, mode 3 for winning at it,
@@ -304,11 +304,11 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         if (nMode == 2) g_nTotalCar = 1;
         else if (nMode == 3) g_nTotalCar = 2;
         else if (Is_Online()) {
-            g_nTotalCar = 1;
+            g_nTotalCar = 0;                    // the room's members, the player's own entry among them
             foreach (NetCoreWork.clsRoomMember m in NetCoreWork.g_lis_RoomMemeber)
                 if (m.bUse) g_nTotalCar++;
         }
-        g_nTotalCar = Mathf.Clamp(g_nTotalCar, 1, 6);
+        g_nTotalCar = Mathf.Clamp(g_nTotalCar, 1, gobjs_Car.Length);
 
         int nPlayerCar = (int)XML_DB.g_lis_GV_I[33].nValue;
         int nLocal = Is_Online() ? 1 : g_nTotalCar;
@@ -324,10 +324,12 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         foreach (camfollow cam in arrCam) cam.target = gobjs_Car[0].transform;
     }
 
+    // The room's first entry is the player's own and holds the player's car; each other member in use gets a car.
     private void Create_Cars_Mode15() {
-        if (!Is_Online()) return;
+        if (!Is_Online() || NetCoreWork.g_lis_RoomMemeber.Count == 0) return;
+        NetCoreWork.g_lis_RoomMemeber[0].g_obj = gobjs_Car[0];
         int nSlot = 1;
-        for (int i = 0; i < NetCoreWork.g_lis_RoomMemeber.Count && nSlot < g_nTotalCar; i++) {
+        for (int i = 1; i < NetCoreWork.g_lis_RoomMemeber.Count && nSlot < g_nTotalCar; i++) {
             NetCoreWork.clsRoomMember m = NetCoreWork.g_lis_RoomMemeber[i];
             if (!m.bUse) continue;
             RCKit2 scp = Create_One_Car(nSlot, ((int)XML_DB.g_lis_GV_I[33].nValue + nSlot) % XML_DB.g_lis_Car.Count, false);
@@ -377,12 +379,13 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         scp.g_nWD_L_Rocket_Z = cd.nWD_L_Rocket_SRKM_Sky;
         scp.g_nWD_L_Gun = cd.nWD_L_Gun;
         scp.g_nWD_L_Mine = cd.nWD_L_Mine;
-        // Every car starts with the player's stock of items (the player's car also gets AIR, ZEUS and Gun S in Create_Cars).
-        scp.g_nItem_Gun = XML_DB.g_lis_GV_I[1].nValue;
-        scp.g_nItem_Speed = XML_DB.g_lis_GV_I[2].nValue;
-        scp.g_nItem_Missile = XML_DB.g_lis_GV_I[3].nValue;
-        scp.g_nItem_Mine = XML_DB.g_lis_GV_I[4].nValue;
-        scp.g_nItem_Shield = XML_DB.g_lis_GV_I[7].nValue;
+        // The player's car starts with the player's stock of items (and gets AIR, ZEUS and Gun S in Create_Cars), the others with a new game's.
+        List<int> lisItem = bPlayer ? XML_DB.g_lis_GV_I.ConvertAll(v => (int)v.nValue) : XML_DB.g_lis_GV_I_New;
+        scp.g_nItem_Gun = lisItem[1];
+        scp.g_nItem_Speed = lisItem[2];
+        scp.g_nItem_Missile = lisItem[3];
+        scp.g_nItem_Mine = lisItem[4];
+        scp.g_nItem_Shield = lisItem[7];
         scp.Update_Inside_Property();
         gDat_Battle.g_lis_gameobj.Add(gobj);    // the guns' target list
 

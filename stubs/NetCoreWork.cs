@@ -1,5 +1,8 @@
 // Stand-in for the game's multiplayer client (NetCoreWork): nothing is sent; each Send2O_* call is recorded in g_lis_Sent.
+// The room's members come from the setting NET_ROOM_MEMBERS (member ids, the player's own first), empty when unset; nothing is received.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class NetCoreWork
@@ -12,7 +15,8 @@ public static class NetCoreWork
 		public int nID;
 	}
 
-	public static List<clsRoomMember> g_lis_RoomMemeber = new List<clsRoomMember>();
+	public static List<clsRoomMember> g_lis_RoomMemeber = (Environment.GetEnvironmentVariable("NET_ROOM_MEMBERS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)
+		.Select(s => new clsRoomMember { bUse = true, nStatus = 2, nID = int.Parse(s) }).ToList();
 	public static List<string> g_lis_Sent = new List<string>();
 
 	public static void Send2O_CarInfo(int nSID, float fTorqueFL, float fTorqueFR, float fTorqueRL, float fTorqueRR, int nGear,

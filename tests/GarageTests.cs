@@ -227,7 +227,11 @@ public class GarageTests
 	public void The_day_counters_are_cleared_once_a_day()
 	{
 		Fresh();
+		// the day stamp is the last midnight GMT+8 (the clock read as GMT), in seconds since 1970 + 8 h
+		Func<int> Day = () => (int)(DateTime.Now.AddHours(8).Date - DateTime.UnixEpoch).TotalSeconds;
+		int nDay = Day();
 		Garage();
+		Assert.Contains(GV(32), new[] { nDay, Day() });
 		welvitra_fb_work.g_lis_Asked.Clear();
 		int[] arrDaily = { 26, 27, 28, 29, 30, 31, 41, 46, 68 };
 		foreach (int n in arrDaily) SetGV(n, 5);

@@ -71,6 +71,7 @@ public class HudTests
 		Assert.True(p.g_bPlayerControl);
 		Assert.False(Cars(gui)[1].g_bPlayerControl);
 		Assert.Equal(new object[] { 1, 7, 1, 9, 3 }, new object[] { p.g_n_Car_Sel, p.g_n_CS0_Color, p.g_nWD_L_Gun, (int)p.g_nItem_Gun, p.g_nGameMode });
+		Assert.Equal(3, (int)Cars(gui)[1].g_nItem_Gun);     // a computer car starts with a new game's items, not the player's
 		Assert.Equal(190f, p.GetComponent<VehicleControl>().gP_f_maxspeed);
 		Assert.Same(p.transform, UnityEngine.Object.FindObjectsOfType(typeof(camfollow)).Cast<camfollow>().Single().target);
 		Vector3 v3Fwd = gDat_Battle.lis_WayPoint[1].v3Centre - gDat_Battle.lis_WayPoint[0].v3Centre;
@@ -187,6 +188,12 @@ public class HudTests
 		foreach (RCKit2 c in rivals) c.g_Race_fAccDistance += 20000f;
 		Play.Frames(1);
 		Assert.All(rivals, c => Assert.Equal(0.9f, c.g_f_CPU_Car_Speed_T2));
+		// then they cruise at 0.9 of the waypoints' 120 (speed = velocity x 3), the player's car at its own pace
+		Play.Frames(100);
+		float[][] arrSpd = Enumerable.Range(0, 150).Select(k => { Play.Frames(1); return Cars(gui).Select(c => c.GetComponent<Rigidbody>().velocity.magnitude * 3f).ToArray(); }).ToArray();
+		float[] arrMedian = Enumerable.Range(0, 4).Select(j => arrSpd.Select(a => a[j]).OrderBy(f => f).ElementAt(75)).ToArray();
+		Assert.InRange(arrMedian[0], 115f, 125f);
+		Assert.InRange(arrMedian.Skip(1).Max(), 100f, 110f);
 	}
 
 	[Fact]
@@ -212,6 +219,18 @@ public class HudTests
 		Play.Frames(2);
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.StartsWith("¤5,300", GameObject.Find("GUI").GetComponent<iGUICode_World>().labelMoney.label.text);
+	}
+
+	[Fact]
+	public void Result_rows_of_cars_still_running_show_no_time()
+	{
+		iGUICode_SS0_0 gui = Race(1);
+		Play.Frames(100);
+		Player(gui).g_bRun = false;     // as at the last lap
+		Play.Frames(1);
+		Assert.Equal("1. You", Text(gui, "label39"));
+		Assert.Matches(@"^00:\d\d[.,]\d\d$", Text(gui, "label45"));
+		Assert.Equal(new[] { "", "", "" }, new[] { "label46", "label47", "label48" }.Select(s => Text(gui, s)));
 	}
 
 	[Fact]
@@ -338,29 +357,32 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Online_race_sends_the_players_state_and_shots_and_places_the_room_members_cars()
+	public void Online_race_places_a_full_room_the_players_entry_first_sends_its_state_and_moves_every_marker()
 	{
 		iGUICode_SS0_0 gui = Race(15, () =>
 		{
-			foreach (int n in new[] { 7, 8 }) NetCoreWork.g_lis_RoomMemeber.Add(new NetCoreWork.clsRoomMember { bUse = true, nStatus = 2, nID = n });
-			NetCoreWork.g_lis_RoomMemeber.Add(new NetCoreWork.clsRoomMember());
+			for (int n = 1; n <= 7; n++) NetCoreWork.g_lis_RoomMemeber.Add(new NetCoreWork.clsRoomMember { bUse = true, nStatus = 2, nID = n });
+			NetCoreWork.g_lis_RoomMemeber.Add(new NetCoreWork.clsRoomMember());      // a free seat
 		});
 		Play.Frames(1);
-		Assert.Equal(3, gui.g_nTotalCar);
-		Assert.Null(NetCoreWork.g_lis_RoomMemeber[2].g_obj);
+		Assert.Equal(7, gui.g_nTotalCar);
+		Assert.Same(Player(gui).gameObject, NetCoreWork.g_lis_RoomMemeber[0].g_obj);
+		Assert.Null(NetCoreWork.g_lis_RoomMemeber[7].g_obj);
 		RCKit2 remote = NetCoreWork.g_lis_RoomMemeber[1].g_obj.GetComponent<RCKit2>();
 		Assert.False(remote.g_bPlayerControl);
 		Assert.True(remote.GetComponent<Rigidbody>().isKinematic);
-		Assert.Equal("P8", remote.g_str_DriverName);
+		Assert.Equal("P2", remote.g_str_DriverName);
 
 		Play.Frames(100);
+		Assert.Equal(1, Player(gui).g_nRunStage);
 		Assert.True(NetCoreWork.g_lis_Sent.Count(s => s.StartsWith("CarInfo ")) >= 100);
 		Click(gui, "button11");
 		Assert.Equal("CarShoot 2 0 0 0", NetCoreWork.g_lis_Sent.Last());
-		remote.g_Net_v3_Target_Pos = new Vector3(150f, 0f, 0f);
-		Rect r = El(gui, "image16").positionAndSize;
+		foreach (RCKit2 c in Cars(gui).Skip(1)) c.g_Net_v3_Target_Pos = new Vector3(150f, 0f, 0f);
+		iGUIElement[] arrMarker = Enumerable.Range(15, 7).Select(n => El(gui, "image" + n)).ToArray();
+		Rect[] arrR = arrMarker.Select(m => m.positionAndSize).ToArray();
 		Play.Frames(60);
-		Assert.NotEqual(r, El(gui, "image16").positionAndSize);
+		Assert.All(Enumerable.Range(0, 7), i => Assert.NotEqual(arrR[i], arrMarker[i].positionAndSize));
 		Assert.Equal(5000, (int)XML_DB.g_lis_GV_I[0].nValue);
 	}
 }
