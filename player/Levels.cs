@@ -50,6 +50,13 @@ public static class Levels
 		cam.AddComponent<cam_world>();
 
 		new GameObject("gpic").AddComponent<gpic>();
+
+		// The showroom: one object for each of the scene's material scripts.
+		Scenery("Wall").AddComponent<shader_norm>();
+		Scenery("Shade").AddComponent<shader_shad>();
+		Scenery("Floor").AddComponent<shader_shadow>();
+		Scenery("Fence").AddComponent<shader_trans>();
+		Scenery("Window").AddComponent<shader_window>();
 	}
 
 	static void Build_Race()
@@ -63,9 +70,10 @@ public static class Levels
 		dat.g_stWPFileName = strFile;
 
 		// The track: spline WP1 through the waypoint centres, a trigger SB_<i> at each waypoint,
-		// a boost pad Sensor_Acc where a waypoint says ACC="1".
+		// a boost pad Sensor_Acc where a waypoint says ACC="1", and a tree right of the start (6 towards edge x2), where the grid's right column drives past.
 		GameObject wp1 = new GameObject("WP1");
 		wp1.AddComponent<Spline>();
+		GameObject tree = Scenery("Tree");
 		XmlDocument doc = new XmlDocument();
 		doc.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "xml", strFile + ".xml"));
 		int n = 0;
@@ -77,11 +85,30 @@ public static class Levels
 			node.transform.position = v3;
 			Sensor("SB_" + n, v3, 10f);
 			if (e.GetAttribute("ACC") == "1") Sensor("Sensor_Acc_" + n, v3, 5f);
+			if (n == 0) tree.transform.position = Vector3.Lerp(v3, new Vector3(Num(e, "x2"), Num(e, "y2"), Num(e, "z2")), 0.6f);
 			n++;
 		}
 
+		tree.AddComponent<Collider>().radius = 2.5f;
+		tree.AddComponent<TreeAI>().g_obj_LeaveFall = Effect("LeaveFall", 2f);
+		tree.AddComponent<Shader_Tree>();
+		tree.AddComponent<Opt_Tree>();
+		RoadSign sign = Scenery("RoadSign").AddComponent<RoadSign>();
+		sign.texture0 = Tex("sign_0"); sign.texture1 = Tex("sign_1"); sign.texture2 = Tex("sign_2");
+		RoadSign5 sign5 = Scenery("RoadSign5").AddComponent<RoadSign5>();
+		sign5.texture0 = Tex("sign5_0"); sign5.texture1 = Tex("sign5_1"); sign5.texture2 = Tex("sign5_2"); sign5.texture3 = Tex("sign5_3"); sign5.texture4 = Tex("sign5_4");
+		Scenery("Arrow").AddComponent<arr_dir>();
+		Scenery("ArrowStrip").AddComponent<ScrollingUVs>();
+		Scenery("Beacon").AddComponent<blink>().g_bAlways = true;
+		Scenery("Flame").AddComponent<Shoot>();
+		GameObject snd = new GameObject("SndControl");
+		Part(snd, "Audio", Vector3.zero).AddComponent<AudioSource>().playOnAwake = false;
+		snd.AddComponent<SndControl>();
+
 		GameObject go = new GameObject("GUI");
-		go.AddComponent<iGUICode_SS0_0>().bgmMusic = go.AddComponent<AudioSource>();
+		AudioSource bgm = go.AddComponent<AudioSource>();
+		bgm.playOnAwake = false;
+		go.AddComponent<iGUICode_SS0_0>().bgmMusic = bgm;
 		go.AddComponent<iGUIRoot>();
 		new GameObject("TouchlessInput").AddComponent<TouchlessInput>();
 
@@ -102,7 +129,7 @@ public static class Levels
 	static void Build_XML_DB()
 	{
 		GameObject go = new GameObject("XML_DB");
-		for (int i = 0; i < 5; i++) go.AddComponent<AudioSource>();
+		for (int i = 0; i < 5; i++) go.AddComponent<AudioSource>().playOnAwake = false;
 		go.AddComponent<XML_DB>();
 		RegisterPrefabs();
 	}
@@ -110,6 +137,20 @@ public static class Levels
 	static float Num(XmlElement e, string strAttr)
 	{
 		return float.Parse(e.GetAttribute(strAttr), CultureInfo.InvariantCulture);
+	}
+
+	static GameObject Scenery(string strName)
+	{
+		GameObject go = new GameObject(strName);
+		go.AddComponent<Renderer>();
+		return go;
+	}
+
+	static Texture2D Tex(string strName)
+	{
+		Texture2D t = new Texture2D(1, 1);
+		t.name = strName;
+		return t;
 	}
 
 	static void Sensor(string strName, Vector3 v3, float fRadius)
@@ -125,6 +166,7 @@ public static class Levels
 	public static void RegisterPrefabs()
 	{
 		GameObject hit = Effect("Hit000", 1f);
+		hit.AddComponent<AudioSource>();
 		GameObject bul = StandIn.CreatePrefab("BulletT2");
 		bul.AddComponent<bullet>().gobj_Hit000 = hit;
 		bul.AddComponent<Rigidbody>();
@@ -181,7 +223,6 @@ public static class Levels
 	{
 		GameObject go = StandIn.CreatePrefab(strName);
 		go.AddComponent<Renderer>();
-		go.AddComponent<AudioSource>();
 		go.AddComponent<Time2Del>().g_fTimeSec2Del = fLife;
 		return go;
 	}
@@ -221,6 +262,15 @@ public static class Levels
 		GameObject body = Part(car, "Body", Vector3.zero);
 		body.AddComponent<Renderer>();
 		body.AddComponent<BodyClr>();
+		body.AddComponent<shader_car>();
+		body.AddComponent<objtex>();
+		body.AddComponent<Opt_Reflect>();
+		Part(car, "WingTail_L", new Vector3(-0.8f, 1f, -2f)).AddComponent<WingTail_L>();
+		Part(car, "WingTail_R", new Vector3(0.8f, 1f, -2f)).AddComponent<WingTail_R>();
+		GameObject goDust = Part(car, "Dust", new Vector3(0f, 0f, -2f));
+		goDust.AddComponent<Renderer>();
+		dust d = goDust.AddComponent<dust>();
+		d.g_Tex0 = Tex("dust_0"); d.g_Tex1 = Tex("dust_1"); d.g_Tex2 = Tex("dust_2");
 		Part(car, "SwiftShadow", Vector3.zero).AddComponent<SwiftShadow>();
 
 		Collider front = Part(car, "FrontCube", new Vector3(0f, 0f, 4f)).AddComponent<Collider>();
@@ -246,6 +296,9 @@ public static class Levels
 			GameObject disp = Part(car, "SGun_Disp_" + nGun, new Vector3(0f, 0.8f, 1.5f));
 			disp.AddComponent<SGun_Disp>().g_nModel_ID = nGun;
 			disp.AddComponent<Renderer>();
+			GameObject barrel = Part(disp, "SGun_MRot", Vector3.zero);
+			barrel.AddComponent<Renderer>();
+			barrel.AddComponent<SGun_MRot>();
 		}
 
 		foreach (int nLauncher in Models(0))

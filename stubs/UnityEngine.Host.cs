@@ -53,6 +53,8 @@ namespace UnityEngine
 			ClearScene();
 			Application.loadedLevel = n;
 			build();
+			// The scene's objects wake once it is built, with their inspector values set.
+			foreach (GameObject go in s_lisScene.ToArray()) if (go.transform.m_parent is null) AwakeTree(go);
 		}
 
 		public static void RegisterPrefab(string path, GameObject prefab)
@@ -138,7 +140,9 @@ namespace UnityEngine
 		internal static void AwakeTree(GameObject go)
 		{
 			if (!go.m_bActive) return;
-			foreach (Component c in go.m_lisComp.ToArray()) if (c is MonoBehaviour mb && !mb.m_bDestroyed) Awake(mb);
+			foreach (Component c in go.m_lisComp.ToArray())
+				if (c is MonoBehaviour mb && !mb.m_bDestroyed) Awake(mb);
+				else if (c is AudioSource a && a.playOnAwake && a.enabled) a.Play();
 			foreach (Transform t in go.transform.m_lisChild.ToArray()) AwakeTree(t.m_go);
 		}
 

@@ -458,6 +458,7 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}

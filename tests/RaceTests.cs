@@ -88,16 +88,19 @@ public class RaceTests
 		int nPlayerItems = Items(cars[0]), nCpuItems = Items(cars[1]) + Items(cars[2]) + Items(cars[3]);
 		float fOff = 0f, fMid = 0f;
 		int nFrame = 0;
+		bool bLeaves = false;
 		// One lap at 15 frames a second (half the frames; the AI and the triggers work the same).
 		Until(() =>
 		{
 			for (int i = 1; i < 4; i++) fOff = Mathf.Max(fOff, OffTrack(cars[i].transform.position));
 			if (++nFrame == 200) fMid = Progress(cars[1]);
+			bLeaves |= Named("LeaveFall").Count > 0;
 			return !cars[1].g_bRun && !cars[2].g_bRun && !cars[3].g_bRun && cars[0].g_nRunStage == 2;
 		}, 1200, 1f / 15f);
 
 		// Round the track, out of its 10-wide lanes at times (no walls here) but never far.
 		Assert.InRange(fOff, 0f, 40f);
+		Assert.True(bLeaves);		// a car hit the tree beside the start
 		float[] aTime = new float[4];
 		for (int i = 0; i < 4; i++)
 		{
@@ -276,11 +279,10 @@ public class RaceTests
 		Func<string, Vector3, GameObject> shot = (strPath, v3) =>
 			UnityEngine.Object.Instantiate(Resources.Load(strPath), tr.position + v3, Quaternion.LookRotation(-v3)) as GameObject;
 
-		GameObject leaves = StandIn.CreatePrefab("Leaves");
-		hit("Tree", tr.forward * 2.5f).AddComponent<TreeAI>().g_obj_LeaveFall = leaves;
+		GameObject.Find("Tree").transform.position = tr.position + tr.forward * 2.5f;		// the level's tree, its leaves falling on a hit
 		Play.Frames(1);
 		Assert.Equal(400, car.g_nArmorDefend);
-		Assert.InRange(Named("Leaves")[0].transform.position.y, 2.9f, 3.1f);
+		Assert.InRange(Named("LeaveFall")[0].transform.position.y, 2.9f, 3.1f);
 		hit("Pillar", tr.forward * -2.5f);
 		Play.Frames(1);
 		Assert.Equal(300, car.g_nArmorDefend);

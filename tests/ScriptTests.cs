@@ -8,15 +8,10 @@ using Xunit;
 // The small scripts the engine runs on the objects that carry them: effects, graphics quality, sound and camera helpers.
 public class ScriptTests
 {
-	static GameObject Obj(int nMats = 1)
-	{
-		GameObject go = new GameObject("Obj");
-		Renderer r = go.AddComponent<Renderer>();
-		Material[] a = new Material[nMats];
-		for (int i = 0; i < nMats; i++) a[i] = new Material();
-		r.materials = a;
-		return go;
-	}
+	static void Level(int n) { Levels.Register(); StandIn.LoadLevelNow(n); }
+
+	// The first object of the level that carries the script.
+	static Component Placed(Type type) { return (Component)UnityEngine.Object.FindObjectsOfType(type)[0]; }
 
 	static Texture2D Tex(string strName) { Texture2D t = new Texture2D(1, 1); t.name = strName; return t; }
 
@@ -36,43 +31,40 @@ public class ScriptTests
 		Assert.All(go.GetComponent<Renderer>().materials, m => Assert.Equal(strShader, m.shader ? m.shader.name : null));
 	}
 
-	static void Data() { Play.Fresh(); new GameObject("XML_DB").AddComponent<XML_DB>(); }
-
 	static RCKit2 RaceCar(int nSlot) { return StandIn.SceneObjects.Select(g => g.GetComponent<RCKit2>()).First(k => k != null && k.g_n_Car_StartID == nSlot); }
 
 	[Fact]
 	public void Blink_hides_one_frame_in_five_for_the_blink_time_and_Shoot_always()
 	{
 		Play.Fresh();
-		GameObject go = Obj(), shot = Obj();
-		blink b = go.AddComponent<blink>();
-		shot.AddComponent<Shoot>();
-		Play.Frames(1);
-		Assert.True(Shown(go));
-		b.BlinkStart(6, true);
+		Level(2);
+		GameObject go = GameObject.Find("Beacon"), shot = GameObject.Find("Flame");
+		blink b = go.GetComponent<blink>();
 		string str = "", strShot = "";
-		for (int i = 0; i < 8; i++) { Play.Frames(1); str += Shown(go) ? "+" : "-"; strShot += Shown(shot) ? "+" : "-"; }
+		for (int i = 0; i < 11; i++) { Play.Frames(1); str += Shown(go) ? "+" : "-"; strShot += Shown(shot) ? "+" : "-"; }
+		Assert.Equal("-++++-++++-", str);
+		Assert.Equal("-++++-++++-", strShot);
+		b.g_bAlways = false;
+		b.BlinkStart(6, true);
+		str = "";
+		for (int i = 0; i < 8; i++) { Play.Frames(1); str += Shown(go) ? "+" : "-"; }
 		Assert.Equal("-++++-++", str);
-		Assert.Equal("++++-+++", strShot);
 		Assert.False(b.g_bReq);
 		b.VisAllow(false);
 		Assert.False(Shown(go));
-		b.g_bAlways = true;
-		str = "";
-		for (int i = 0; i < 11; i++) { Play.Frames(1); str += Shown(go) ? "+" : "-"; }
-		Assert.Equal("+++-++++-++", str);
 	}
 
 	[Fact]
 	public void Dust_cycles_its_textures_and_shows_only_on_RunStart_1()
 	{
 		Play.Fresh();
-		GameObject go = Obj();
-		dust d = go.AddComponent<dust>();
-		d.g_Tex0 = Tex("d0"); d.g_Tex1 = Tex("d1"); d.g_Tex2 = Tex("d2");
+		Level(2);
+		Play.Frames(1);		// the HUD makes the cars
+		dust d = RaceCar(0).GetComponentInChildren<dust>();
+		GameObject go = d.gameObject;
 		string str = "";
 		for (int i = 0; i < 4; i++) { Play.Frames(1); str += TexName(go) + " "; }
-		Assert.Equal("d0 d1 d2 d0 ", str);
+		Assert.Equal("dust_0 dust_1 dust_2 dust_0 ", str);
 		Assert.False(Shown(go));
 		d.RunStart(1);
 		Assert.True(Shown(go));
@@ -88,10 +80,11 @@ public class ScriptTests
 	public void RoadSign_changes_texture_every_10_frames(Type type, int nTex)
 	{
 		Play.Fresh();
-		GameObject go = Obj();
-		Component c = go.AddComponent(type);
-		Texture2D[] a = new Texture2D[nTex];
-		for (int i = 0; i < nTex; i++) { a[i] = Tex("t" + i); type.GetField("texture" + i).SetValue(c, a[i]); }
+		Level(2);
+		Component c = Placed(type);
+		GameObject go = c.gameObject;
+		object[] a = Enumerable.Range(0, nTex).Select(i => type.GetField("texture" + i).GetValue(c)).ToArray();
+		Assert.Equal(nTex, a.Distinct().Count(t => t != null));
 		for (int f = 1; f <= 10 * nTex + 10; f++)
 		{
 			Play.Frames(1);
@@ -103,13 +96,15 @@ public class ScriptTests
 	public void Arrows_load_their_art_by_name_and_scroll_the_chosen_material()
 	{
 		Play.Fresh();
-		GameObject arr = Obj(), arrR = Obj(), up = Obj(2), dn = Obj();
-		arr.AddComponent<arr_dir>();
-		arrR.AddComponent<arr_dir>().g_b_Reverse = true;
-		ScrollingUVs s = up.AddComponent<ScrollingUVs>();
+		Level(2);
+		// the level's arrow and strip, and a copy of each turned the other way (the strip's copy scrolls its second material)
+		GameObject arr = Placed(typeof(arr_dir)).gameObject, dn = Placed(typeof(ScrollingUVs)).gameObject;
+		GameObject arrR = (GameObject)UnityEngine.Object.Instantiate(arr), up = (GameObject)UnityEngine.Object.Instantiate(dn);
+		arrR.GetComponent<arr_dir>().g_b_Reverse = true;
+		ScrollingUVs s = up.GetComponent<ScrollingUVs>();
 		s.bFlipDir = true;
 		s.materialIndex = 1;
-		dn.AddComponent<ScrollingUVs>();
+		up.GetComponent<Renderer>().materials = new[] { new Material(), new Material() };
 		Play.Frames(1);
 		Assert.Equal(new[] { "arr", "arr_r", "arr_up", "arr_dn" }, new[] { arr, arrR, up, dn }.Select(TexName));
 		up.GetComponent<Renderer>().enabled = false;
@@ -173,20 +168,24 @@ public class ScriptTests
 	public void Spinning_parts_turn_at_their_rates()
 	{
 		Play.Fresh();
-		GameObject car = new GameObject("Car"), shield = new GameObject("ShieldUp"), gun = Obj(), wingL = new GameObject("L"), wingR = new GameObject("R");
+		Level(2);
+		Play.Frames(1);		// the HUD makes the cars
+		RCKit2 kit = RaceCar(0);
+		GameObject car = new GameObject("Car"), shield = new GameObject("ShieldUp"), gun = kit.GetComponentInChildren<SGun_MRot>().gameObject;
 		car.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
 		shield.transform.SetParent(car.transform);
 		shield.AddComponent<ShieldUp>();
-		gun.AddComponent<SGun_MRot>();
 		Quaternion q0 = shield.transform.rotation;
 		Play.Frames(3);
 		Assert.True(Quaternion.Angle(shield.transform.rotation, Quaternion.AngleAxis(10f, car.transform.up) * q0) < 0.1f);
 		gun.GetComponent<Renderer>().enabled = false;
 		Play.Frames(2);
 		Assert.True(Quaternion.Angle(gun.transform.localRotation, Quaternion.Euler(0f, 0f, -60f)) < 0.1f);
-		foreach (GameObject w in new[] { wingL, wingR }) w.transform.localEulerAngles = new Vector3(10f, 20f, 30f);
-		wingL.AddComponent<WingTail_L>().RotX(25f);
-		wingR.AddComponent<WingTail_R>().RotX(-25f);
+		WingTail_L wingL = kit.GetComponentInChildren<WingTail_L>();
+		WingTail_R wingR = kit.GetComponentInChildren<WingTail_R>();
+		foreach (Component w in new Component[] { wingL, wingR }) w.transform.localEulerAngles = new Vector3(10f, 20f, 30f);
+		wingL.RotX(25f);
+		wingR.RotX(-25f);
 		Assert.True(Quaternion.Angle(wingL.transform.localRotation, Quaternion.Euler(25f, 0f, 0f)) < 0.1f);
 		Assert.True(Quaternion.Angle(wingR.transform.localRotation, Quaternion.Euler(-25f, 0f, 0f)) < 0.1f);
 	}
@@ -226,22 +225,21 @@ public class ScriptTests
 	}
 
 	[Theory]
-	[InlineData(typeof(shader_car), 12, 1, "Legacy Shaders/Reflective/Diffuse")]
-	[InlineData(typeof(shader_car), 12, 2, "Diffuse")]
-	[InlineData(typeof(Shader_Tree), 12, 1, "Unlit/Transparent Cutout")]
-	[InlineData(typeof(Shader_Tree), 12, 2, "Unlit/Transparent")]
-	[InlineData(typeof(shader_shad), 12, 1, null)]
-	[InlineData(typeof(shader_norm), 55, 1, null)]
-	public void Shader_scripts_set_every_material_by_the_quality_value_once(Type type, int nGV, int nValue, string strShader)
+	[InlineData(typeof(shader_car), 2, 12, 1, "Legacy Shaders/Reflective/Diffuse")]
+	[InlineData(typeof(shader_car), 2, 12, 2, "Diffuse")]
+	[InlineData(typeof(Shader_Tree), 2, 12, 1, "Unlit/Transparent Cutout")]
+	[InlineData(typeof(Shader_Tree), 2, 12, 2, "Unlit/Transparent")]
+	[InlineData(typeof(shader_shad), 1, 12, 1, null)]
+	[InlineData(typeof(shader_norm), 1, 55, 1, null)]
+	public void Shader_scripts_set_every_material_by_the_quality_value_once(Type type, int nLevel, int nGV, int nValue, string strShader)
 	{
-		Data();
+		Play.Fresh();
+		Level(nLevel);
 		XML_DB.g_lis_GV_I[nGV].nValue = nValue;
-		GameObject go = Obj(2);
-		go.AddComponent(type);
-		Play.Frames(1);
+		Play.Frames(2);		// the race's cars are made in the first frame
 		XML_DB.g_lis_GV_I[nGV].nValue = 3 - nValue;
 		Play.Frames(1);
-		Shaders(go, strShader);
+		Shaders(Placed(type).gameObject, strShader);
 	}
 
 	[Theory]
@@ -257,10 +255,9 @@ public class ScriptTests
 	{
 		Play.Fresh();
 		if (nLevel >= 0) ES2.Save<int>(nLevel, "BattleCarHD_RT.DAT?tag=ShaderLevel");
-		GameObject go = Obj(2);
-		go.AddComponent(type);
+		Level(1);
 		Play.Frames(1);
-		Shaders(go, strShader);
+		Shaders(Placed(type).gameObject, strShader);
 	}
 
 	[Theory]
@@ -271,27 +268,31 @@ public class ScriptTests
 	[InlineData(typeof(Opt_Tree), 0, null)]
 	public void Quality_options_switch_the_shaders(Type type, int nQty, string strShader)
 	{
-		Data();
-		GameObject go = Obj(2);
-		type.GetMethod("ShaderUpdate").Invoke(go.AddComponent(type), new object[] { nQty });
-		Shaders(go, strShader);
+		Play.Fresh();
+		Level(2);
+		Play.Frames(1);		// the HUD makes the cars
+		Component c = Placed(type);
+		type.GetMethod("ShaderUpdate").Invoke(c, new object[] { nQty });
+		Shaders(c.gameObject, strShader);
 	}
 
 	[Fact]
 	public void Objtex_low_quality_puts_the_brakes_texture_on_car_bodies_only()
 	{
-		Data();
-		GameObject body = Obj(), furni = Obj();
+		Play.Fresh();
+		Level(2);
+		Play.Frames(1);		// the HUD makes the cars
+		objtex t = RaceCar(0).GetComponentInChildren<objtex>();
+		GameObject body = t.gameObject;
 		body.GetComponent<Renderer>().material.mainTexture = Tex("body");
-		furni.GetComponent<Renderer>().material.mainTexture = Tex("body");
-		furni.AddComponent<objtex>().nType = 1;
-		objtex t = body.AddComponent<objtex>();
+		t.nType = 1;		// as on furniture
+		t.TexUpdate(1);
+		Assert.Equal("body", TexName(body));
+		t.nType = 0;
 		t.TexUpdate(3);
 		Assert.Equal("body", TexName(body));
 		t.TexUpdate(1);
-		furni.GetComponent<objtex>().TexUpdate(1);
 		Assert.Equal("Brakes", TexName(body));
-		Assert.Equal("body", TexName(furni));
 	}
 
 	[Fact]
@@ -319,14 +320,11 @@ public class ScriptTests
 	[InlineData(1)]
 	public void SndControl_plays_its_child_audio_when_sound_is_on(int nSound)
 	{
-		Data();
+		Play.Fresh();
+		Level(2);
 		XML_DB.g_lis_GV_I[13].nValue = nSound;
-		GameObject go = new GameObject("Snd"), child = new GameObject("Audio");
-		child.transform.SetParent(go.transform);
-		AudioSource a = child.AddComponent<AudioSource>();
-		go.AddComponent<SndControl>();
 		Play.Frames(1);
-		Assert.Equal(nSound == 1, a.isPlaying);
+		Assert.Equal(nSound == 1, Placed(typeof(SndControl)).GetComponentInChildren<AudioSource>().isPlaying);
 	}
 
 	[Theory]
@@ -338,10 +336,6 @@ public class ScriptTests
 		Levels.Register();
 		StandIn.LoadLevelNow(2);
 		XML_DB.g_lis_GV_I[13].nValue = nSound;
-		// The weapons' sounds play on awake in the Unity project: here the prefab's source plays, so each copy starts playing.
-		GameObject bul = (GameObject)Resources.Load("PreFabWeap/BulletT2");
-		foreach (GameObject g in new[] { bul, bul.GetComponent<bullet>().gobj_Hit000, (GameObject)Resources.Load("PreFabWeap/Missile_G"), (GameObject)Resources.Load("PreFabWeap/Mine_0") })
-			g.GetComponent<AudioSource>().Play();
 		Play.Frames(2);		// the HUD makes the cars in its Start, their weapons start a frame later
 		RCKit2 player = RaceCar(0), back = RaceCar(2), side = RaceCar(1);
 		player.Car_Touch_Ctrl(2, 0, 0, 0);
