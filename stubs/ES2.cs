@@ -34,15 +34,6 @@ public static class ES2
 		return Read(strFile).ContainsKey(strTag);
 	}
 
-	public static void Delete(string identifier)
-	{
-		string strFile, strTag;
-		Split(identifier, out strFile, out strTag);
-		if (identifier.IndexOf('?') < 0) { File.Delete(FilePath(strFile)); return; }
-		Dictionary<string, string> dic = Read(strFile);
-		if (dic.Remove(strTag)) Write(strFile, dic);
-	}
-
 	// "file?tag=name" or "file" (tag "default").
 	static void Split(string identifier, out string strFile, out string strTag)
 	{

@@ -13,8 +13,6 @@ public class RCCCarControllerV2 : MonoBehaviour
 	public float maxspeed = 220f;
 	public float engineTorque = 750f;
 
-	public float speed;
-	public float motorRPM;
 	public int currentGear = 1;
 
 	float m_fSpeed;
@@ -41,8 +39,7 @@ public class RCCCarControllerV2 : MonoBehaviour
 		float fSteer = Math.Max(-1f, Math.Min(1f, FrontLeftWheelCollider.steerAngle / 30f));
 		CarMotion.Move(this, m_fSpeed, fSteer, m_fRoad, dt);
 
-		speed = Math.Abs(m_fSpeed);
-		CarMotion.Gear(m_fSpeed, maxspeed, 5, out currentGear, out motorRPM);
+		CarMotion.Gear(m_fSpeed, maxspeed, 5, out currentGear, out _);
 		// Rear-wheel drive.
 		RearLeftWheelCollider.motorTorque = engineTorque * fAccel;
 		RearRightWheelCollider.motorTorque = engineTorque * fAccel;

@@ -60,22 +60,17 @@ namespace SplineUtilities
 
 	public static class SplineUtils
 	{
-		// Loop and Default wrap into [start, end); PingPong reflects; every other mode clamps.
+		// Loop wraps into [start, end); every other mode clamps.
 		public static float WrapValue(float v, float start, float end, WrapMode wMode)
 		{
 			float fLen = end - start;
 			if (fLen <= 0f) return start;
-			if (wMode == WrapMode.Loop || wMode == WrapMode.Default)
+			if (wMode == WrapMode.Loop)
 			{
 				float f = (v - start) % fLen;
 				if (f < 0f) f += fLen;
 				if (f >= fLen) f = 0f;
 				return start + f;
-			}
-			if (wMode == WrapMode.PingPong)
-			{
-				float f = Math.Abs(v - start) % (2f * fLen);
-				return start + (f > fLen ? 2f * fLen - f : f);
 			}
 			return Math.Min(end, Math.Max(start, v));
 		}

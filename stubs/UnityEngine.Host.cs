@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		public static List<string> OpenedURLs { get; } = new List<string>();
 		public static List<string> Screenshots { get; } = new List<string>();
-		public static List<string> GuiLabels { get; } = new List<string>();
 		public static bool Reachable { get; set; } = true;
 		public static IEnumerable<GameObject> SceneObjects { get { return s_lisScene.ToArray(); } }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 			s_lisDestroy.Clear();
 			OpenedURLs.Clear();
 			Screenshots.Clear();
-			GuiLabels.Clear();
 			Reachable = true;
 			s_nPendingLevel = -1;
 			Application.loadedLevel = 0;
@@ -74,8 +72,7 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			List<MonoBehaviour> lis = new List<MonoBehaviour>();
 			foreach (GameObject go in s_lisScene.ToArray())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.m_lisComp) if (c is MonoBehaviour mb) lis.Add(mb);
+				foreach (Component c in go.m_lisComp) if (c is MonoBehaviour mb) lis.Add(mb);
 
 			foreach (MonoBehaviour mb in lis)
 				if (!mb.m_bStarted && Live(mb))
@@ -88,7 +85,6 @@ namespace UnityEngine
 			foreach (Coroutine co in s_lisCoroutine.ToArray()) if (!co.m_bDone) Step(co);
 			s_lisCoroutine.RemoveAll(co => co.m_bDone);
 			foreach (MonoBehaviour mb in lis) if (mb.m_bStarted && Live(mb)) Send(mb, "LateUpdate", null);
-			GuiLabels.Clear();
 			foreach (MonoBehaviour mb in lis) if (mb.m_bStarted && Live(mb)) Send(mb, "OnGUI", null);
 			Physics(Time.deltaTime);
 
@@ -104,7 +100,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Live(MonoBehaviour mb) { return !mb.m_bDestroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
+		static bool Live(MonoBehaviour mb) { return !mb.m_bDestroyed && mb.enabled; }
 
 		// Unity messages: public or private instance methods found by name, cached per type.
 		internal static object Send(MonoBehaviour mb, string strMsg, object arg)
@@ -139,7 +135,6 @@ namespace UnityEngine
 
 		internal static void AwakeTree(GameObject go)
 		{
-			if (!go.m_bActive) return;
 			foreach (Component c in go.m_lisComp.ToArray())
 				if (c is MonoBehaviour mb && !mb.m_bDestroyed) Awake(mb);
 				else if (c is AudioSource a && a.playOnAwake && a.enabled) a.Play();
@@ -156,39 +151,21 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.m_lisChild) SetInScene(t.m_go, bIn);
 		}
 
-		// One step of a coroutine: runs it to its next yield, into and out of nested IEnumerators.
+		// One step of a coroutine: runs it to its next yield.
 		internal static void Step(Coroutine co)
 		{
 			MonoBehaviour mb = co.m_mb;
-			if (mb.m_bDestroyed || !mb.gameObject.activeInHierarchy) { co.m_bDone = true; return; }
-			if (co.m_nLastFrame == Time.frameCount || Time.time < co.m_fResumeAt) return;
-			if (!(co.m_waitFor is null) && !co.m_waitFor.m_bDone) return;
+			if (mb.m_bDestroyed) { co.m_bDone = true; return; }
+			if (co.m_nLastFrame == Time.frameCount) return;
 			co.m_nLastFrame = Time.frameCount;
-			co.m_waitFor = null;
-			while (true)
+			IEnumerator ie = co.m_ie;
+			try { co.m_bDone = !ie.MoveNext(); }
+			catch (Exception e)
 			{
-				IEnumerator ie = co.m_stack.Peek();
-				bool bMore;
-				try { bMore = ie.MoveNext(); }
-				catch (Exception e)
-				{
-					string strName = ie.GetType().Name;
-					int n = strName.IndexOf('>');
-					Report(mb.GetType().Name + "." + (strName.StartsWith("<") && n > 0 ? strName.Substring(1, n - 1) : strName), e);
-					co.m_bDone = true;
-					return;
-				}
-				if (!bMore)
-				{
-					co.m_stack.Pop();
-					if (co.m_stack.Count == 0) { co.m_bDone = true; return; }
-					continue;
-				}
-				object cur = ie.Current;
-				if (cur is IEnumerator sub) { co.m_stack.Push(sub); continue; }
-				if (cur is WaitForSeconds w) co.m_fResumeAt = Time.time + w.m_fSeconds;
-				else if (cur is Coroutine c) co.m_waitFor = c;
-				return;
+				string strName = ie.GetType().Name;
+				int n = strName.IndexOf('>');
+				Report(mb.GetType().Name + "." + (strName.StartsWith("<") && n > 0 ? strName.Substring(1, n - 1) : strName), e);
+				co.m_bDone = true;
 			}
 		}
 
@@ -197,7 +174,6 @@ namespace UnityEngine
 			List<Collider> lisCol = new List<Collider>();
 			foreach (GameObject go in s_lisScene.ToArray())
 			{
-				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.m_lisComp)
 				{
 					if (c is Rigidbody rb && !rb.isKinematic) go.transform.position += rb.velocity * dt;
@@ -234,7 +210,6 @@ namespace UnityEngine
 		static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal)
 		{
 			Collision col = new Collision();
-			col.collider = other;
 			Transform t = other.transform;
 			while (!(t is null) && t.GetComponent<Rigidbody>() is null) t = t.m_parent;
 			col.gameObject = t is null ? other.gameObject : t.gameObject;
@@ -304,7 +279,7 @@ namespace UnityEngine
 			goNew.transform.position = bPlace ? position : goSrc.transform.position;
 			goNew.transform.rotation = bPlace ? rotation : goSrc.transform.rotation;
 			SetInScene(goNew, true);
-			if (goNew.activeInHierarchy) AwakeTree(goNew);
+			AwakeTree(goNew);
 			return map[original];
 		}
 
@@ -314,11 +289,9 @@ namespace UnityEngine
 			map[src] = go;
 			map[src.transform] = go.transform;
 			go.tag = src.tag;
-			go.m_bActive = src.m_bActive;
 			Transform t = go.transform, ts = src.transform;
 			t.m_vPos = ts.m_vPos;
 			t.m_qRot = ts.m_qRot;
-			t.m_vScale = ts.m_vScale;
 			if (!(parent is null)) { t.m_parent = parent.transform; parent.transform.m_lisChild.Add(t); }
 			foreach (Component c in src.m_lisComp)
 			{

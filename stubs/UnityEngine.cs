@@ -40,7 +40,6 @@ namespace UnityEngine
 			List<Object> lis = new List<Object>();
 			foreach (GameObject go in StandIn.s_lisScene)
 			{
-				if (!go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) lis.Add(go);
 				foreach (Component c in go.m_lisComp) if (type.IsInstanceOfType(c)) lis.Add(c);
 			}
@@ -55,7 +54,6 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		internal List<Component> m_lisComp = new List<Component>();
-		internal bool m_bActive = true;
 		internal bool m_bInScene;
 		Transform m_tr;
 
@@ -73,17 +71,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_tr; } }
 		public string tag { get; set; } = "Untagged";
-		public bool activeSelf { get { return m_bActive; } }
-		internal bool activeInHierarchy
-		{
-			get { for (Transform t = m_tr; !(t is null); t = t.m_parent) if (!t.m_go.m_bActive) return false; return true; }
-		}
-
-		public void SetActive(bool value)
-		{
-			m_bActive = value;
-			if (value && m_bInScene && activeInHierarchy) StandIn.AwakeTree(this);
-		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
@@ -92,36 +79,35 @@ namespace UnityEngine
 			c.m_go = this;
 			m_lisComp.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (!(mb is null) && m_bInScene && activeInHierarchy) StandIn.Awake(mb);
+			if (!(mb is null) && m_bInScene) StandIn.Awake(mb);
 			return c;
 		}
 
 		public T GetComponent<T>() { foreach (Component c in m_lisComp) if (c is T) return (T)(object)c; return default(T); }
 		public Component GetComponent(Type type) { foreach (Component c in m_lisComp) if (type.IsInstanceOfType(c)) return c; return null; }
 		public T[] GetComponents<T>() { List<T> lis = new List<T>(); foreach (Component c in m_lisComp) if (c is T) lis.Add((T)(object)c); return lis.ToArray(); }
-		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default(T); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default(T); }
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> lis = new List<T>();
-			if (includeInactive || activeInHierarchy) CollectInChildren(this, includeInactive, lis);
+			CollectInChildren(this, lis);
 			return lis.ToArray();
 		}
-		static void CollectInChildren<T>(GameObject go, bool bInactive, List<T> lis)
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(); }
+		static void CollectInChildren<T>(GameObject go, List<T> lis)
 		{
-			if (!bInactive && !go.m_bActive) return;
 			foreach (Component c in go.m_lisComp) if (c is T) lis.Add((T)(object)c);
-			foreach (Transform t in go.m_tr.m_lisChild) CollectInChildren(t.m_go, bInactive, lis);
+			foreach (Transform t in go.m_tr.m_lisChild) CollectInChildren(t.m_go, lis);
 		}
 
 		public static GameObject FindWithTag(string tag)
 		{
-			foreach (GameObject go in StandIn.s_lisScene) if (go.tag == tag && go.activeInHierarchy) return go;
+			foreach (GameObject go in StandIn.s_lisScene) if (go.tag == tag) return go;
 			return null;
 		}
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in StandIn.s_lisScene) if (go.name == name && go.activeInHierarchy) return go;
+			foreach (GameObject go in StandIn.s_lisScene) if (go.name == name) return go;
 			return null;
 		}
 	}
@@ -136,7 +122,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 	}
 
@@ -153,36 +139,26 @@ namespace UnityEngine
 		{
 			Coroutine co = new Coroutine();
 			co.m_mb = this;
-			co.m_stack.Push(routine);
+			co.m_ie = routine;
 			StandIn.s_lisCoroutine.Add(co);
 			StandIn.Step(co);
 			return co;
 		}
-		public void StopAllCoroutines() { foreach (Coroutine co in StandIn.s_lisCoroutine) if (ReferenceEquals(co.m_mb, this)) co.m_bDone = true; }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_mb;
-		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+		internal IEnumerator m_ie;
 		internal bool m_bDone;
 		internal int m_nLastFrame = -1;
-		internal float m_fResumeAt;
-		internal Coroutine m_waitFor;
-	}
-
-	public sealed class WaitForSeconds
-	{
-		internal float m_fSeconds;
-		public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
 	}
 
 	public class Transform : Component
 	{
 		internal Vector3 m_vPos;
 		internal Quaternion m_qRot = Quaternion.identity;
-		internal Vector3 m_vScale = Vector3.one;
 		internal Transform m_parent;
 		internal List<Transform> m_lisChild = new List<Transform>();
 
@@ -190,7 +166,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get { return m_vPos; } set { m_vPos = value; } }
 		public Quaternion localRotation { get { return m_qRot; } set { m_qRot = value; } }
-		public Vector3 localScale { get { return m_vScale; } set { m_vScale = value; } }
 		public Vector3 position
 		{
 			get { return m_parent is null ? m_vPos : m_parent.TransformPoint(m_vPos); }
@@ -227,7 +202,7 @@ namespace UnityEngine
 		public void SetParent(Transform p)
 		{
 			for (Transform t = p; !(t is null); t = t.m_parent) if (ReferenceEquals(t, this)) return;
-			Vector3 vPos = position, vScale = LossyScale();
+			Vector3 vPos = position;
 			Quaternion qRot = rotation;
 			if (!(m_parent is null)) m_parent.m_lisChild.Remove(this);
 			m_parent = p;
@@ -238,11 +213,7 @@ namespace UnityEngine
 			}
 			position = vPos;
 			rotation = qRot;
-			Vector3 vPS = p is null ? Vector3.one : p.LossyScale();
-			m_vScale = new Vector3(Div(vScale.x, vPS.x), Div(vScale.y, vPS.y), Div(vScale.z, vPS.z));
 		}
-		Vector3 LossyScale() { return m_parent is null ? m_vScale : Vector3.Scale(m_parent.LossyScale(), m_vScale); }
-		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
@@ -262,17 +233,15 @@ namespace UnityEngine
 			Vector3 v = worldPosition - position;
 			if (v != Vector3.zero) rotation = Quaternion.LookRotation(v, worldUp);
 		}
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 		public Vector3 TransformPoint(Vector3 position)
 		{
-			Vector3 v = m_vPos + m_qRot * Vector3.Scale(m_vScale, position);
+			Vector3 v = m_vPos + m_qRot * position;
 			return m_parent is null ? v : m_parent.TransformPoint(v);
 		}
 		internal Vector3 InverseTransformPoint(Vector3 position)
 		{
-			Vector3 v = Quaternion.Inverse(m_qRot) * ((m_parent is null ? position : m_parent.InverseTransformPoint(position)) - m_vPos);
-			return new Vector3(Div(v.x, m_vScale.x), Div(v.y, m_vScale.y), Div(v.z, m_vScale.z));
+			return Quaternion.Inverse(m_qRot) * ((m_parent is null ? position : m_parent.InverseTransformPoint(position)) - m_vPos);
 		}
 	}
 
@@ -411,7 +380,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
@@ -419,8 +387,6 @@ namespace UnityEngine
 	{
 		public float motorTorque { get; set; }
 		public float steerAngle { get; set; }
-		public float brakeTorque { get; set; }
-		public float rpm { get; set; }
 	}
 
 	public class Camera : Behaviour
@@ -431,7 +397,7 @@ namespace UnityEngine
 			{
 				foreach (GameObject go in StandIn.s_lisScene)
 				{
-					if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
+					if (go.tag != "MainCamera") continue;
 					foreach (Component c in go.m_lisComp) if (c is Camera cam && cam.enabled) return cam;
 				}
 				return null;
@@ -480,7 +446,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "StandIn"; } }
-		public static string deviceUniqueIdentifier { get { return "standin-" + Environment.MachineName; } }
 		public static string graphicsDeviceName { get { return "StandIn"; } }
 		public static string graphicsDeviceVendor { get { return "StandIn"; } }
 	}
@@ -507,7 +472,7 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static void Label(Rect position, string text, GUIStyle style) { StandIn.GuiLabels.Add(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 
 	public class GUIStyle

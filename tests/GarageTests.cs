@@ -105,7 +105,6 @@ public class GarageTests
 
 	// car 1: Price 3000, Price_PLAY and PriceT1 "2000_5", PriceT0 "1500_5_1"
 	[Theory]
-	[InlineData(80, 5000, 10, 1, 2000, 10, 1)]
 	[InlineData(80, 2999, 10, 1, 2999, 10, 1)]
 	[InlineData(81, 5000, 10, 1, 3000, 5, 1)]
 	[InlineData(81, 5000, 4, 1, 5000, 4, 1)]

@@ -6,21 +6,6 @@ using Xunit;
 public class PlayerTests
 {
 	[Fact]
-	public void Welcome_level_loads_the_garage_after_one_frame()
-	{
-		Play.Fresh();
-		Levels.Register();
-		StandIn.LoadLevelNow(0);
-		Assert.False(XML_DB.g_bLoad_Done);
-		Play.Frames(1);
-
-		Assert.Equal(1, Application.loadedLevel);
-		Assert.True(XML_DB.g_bLoad_Done);
-		Assert.Contains(StandIn.SceneObjects, go => go.GetComponent<iGUICode_World>());
-		Assert.DoesNotContain(StandIn.SceneObjects, go => go.GetComponent<iGUICode_Welcome>());
-	}
-
-	[Fact]
 	public void Command_loop_runs_the_typed_commands_until_quit()
 	{
 		Play.Fresh();

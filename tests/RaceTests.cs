@@ -22,7 +22,7 @@ public class RaceTests
 			Play.Frames(1);
 			return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(RCKit2)), o => (dynamic)o);
 		}
-		gui.SetActive(false);
+		gui.GetComponent<iGUICode_SS0_0>().enabled = false;
 		Play.Frames(1);
 		List<gDat_Battle.clsWayPoint> wp = gDat_Battle.lis_WayPoint;
 		Vector3 f = (wp[1].v3Centre - wp[0].v3Centre).normalized, r = new Vector3(f.z, 0f, -f.x);
@@ -193,12 +193,11 @@ public class RaceTests
 		Assert.InRange(OffTrack(cpu.transform.position), 0f, 6f);
 	}
 
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void Car_Touch_Ctrl_fires_gun_missiles_and_mines_boosts_and_shields_for_one_item_each(bool bRCar2)
+	// RCar2's (the HUD's RCKit2 cars fire through the weapon buttons, HudTests)
+	[Fact]
+	public void Car_Touch_Ctrl_fires_gun_missiles_and_mines_boosts_and_shields_for_one_item_each()
 	{
-		dynamic car = Race(bRCar2, 1)[0];
+		dynamic car = Race(true, 1)[0];
 		car.g_b_PlayerAutoRun = false;
 		Play.Frames(2);
 		Transform tr = car.transform;

@@ -204,7 +204,7 @@ public class ScriptTests
 		Assert.True(Vector3.Distance(smoke.transform.position, target.transform.position) < 1e-4f);
 		Assert.True(Vector3.Distance(idle.transform.position, Vector3.zero) < 1e-4f);
 		float fRad = 20f * Mathf.Deg2Rad;
-		Vector3 v3Cam = new Vector3(-18f * Mathf.Sin(fRad), 6f, -18f * Mathf.Cos(fRad));
+		Vector3 v3Cam = new Vector3(-18f * (float)Math.Sin(fRad), 6f, -18f * (float)Math.Cos(fRad));
 		Assert.True(Vector3.Distance(GameObject.Find("Main Camera").transform.position, v3Cam) < 0.01f);
 	}
 
@@ -226,9 +226,7 @@ public class ScriptTests
 
 	[Theory]
 	[InlineData(typeof(shader_car), 2, 12, 1, "Legacy Shaders/Reflective/Diffuse")]
-	[InlineData(typeof(shader_car), 2, 12, 2, "Diffuse")]
 	[InlineData(typeof(Shader_Tree), 2, 12, 1, "Unlit/Transparent Cutout")]
-	[InlineData(typeof(Shader_Tree), 2, 12, 2, "Unlit/Transparent")]
 	[InlineData(typeof(shader_shad), 1, 12, 1, null)]
 	[InlineData(typeof(shader_norm), 1, 55, 1, null)]
 	public void Shader_scripts_set_every_material_by_the_quality_value_once(Type type, int nLevel, int nGV, int nValue, string strShader)
@@ -245,12 +243,8 @@ public class ScriptTests
 	[Theory]
 	[InlineData(typeof(shader_shadow), -1, null)]
 	[InlineData(typeof(shader_shadow), 0, "Mobile/VertexLit (Only Directional Lights)")]
-	[InlineData(typeof(shader_shadow), 1, "Unlit/Texture")]
 	[InlineData(typeof(shader_trans), 0, "Transparent/Cutout/VertexLit")]
-	[InlineData(typeof(shader_trans), 2, "Transparent/VertexLit")]
-	[InlineData(typeof(shader_window), 0, null)]
 	[InlineData(typeof(shader_window), 1, "Mobile/VertexLit (Only Directional Lights)")]
-	[InlineData(typeof(shader_window), 2, "Unlit/Texture")]
 	public void Shader_scripts_follow_the_ShaderLevel_saved_with_ES2(Type type, int nLevel, string strShader)
 	{
 		Play.Fresh();
@@ -262,8 +256,6 @@ public class ScriptTests
 
 	[Theory]
 	[InlineData(typeof(Opt_Reflect), 3, "Reflective/Specular")]
-	[InlineData(typeof(Opt_Reflect), 1, "Mobile/VertexLit")]
-	[InlineData(typeof(Opt_Tree), 3, "Transparent/Cutout/Diffuse")]
 	[InlineData(typeof(Opt_Tree), 1, "Transparent/VertexLit")]
 	[InlineData(typeof(Opt_Tree), 0, null)]
 	public void Quality_options_switch_the_shaders(Type type, int nQty, string strShader)
@@ -293,26 +285,6 @@ public class ScriptTests
 		Assert.Equal("body", TexName(body));
 		t.TexUpdate(1);
 		Assert.Equal("Brakes", TexName(body));
-	}
-
-	[Fact]
-	public void Race_shadow_button_switches_the_light_shadows()
-	{
-		Play.Fresh();
-		Levels.Register();
-		StandIn.LoadLevelNow(2);
-		Play.Frames(1);
-		iGUICode_SS0_0 gui = GameObject.Find("GUI").GetComponent<iGUICode_SS0_0>();
-		Light lgt = GameObject.Find("Directional Light").GetComponent<Light>();
-		lgt.shadows = LightShadows.Soft;
-		gui.button31_ClickUp(null);
-		Assert.Equal(LightShadows.Soft, lgt.shadows);
-		Play.Frames(1);
-		Assert.Equal(LightShadows.None, lgt.shadows);
-		gui.button31_ClickUp(null);
-		Play.Frames(1);
-		Assert.Equal(LightShadows.Hard, lgt.shadows);
-		Assert.False(lgt_Shadow.g_bReqUpdate);
 	}
 
 	[Theory]

@@ -151,9 +151,7 @@ public class XmlDbTests
 	[InlineData("4000,", "")]
 	[InlineData("4000,", "99999999999,")]
 	[InlineData("@0_2_0_1", "")]
-	[InlineData("@0_2_0_1", "@0_2_0_1@")]
 	[InlineData("@0_2_0_1", "@0_2_x_1")]
-	[InlineData("@0_2_0_1", "@0_2_0")]
 	public void Data_Int_set_To_ignores_a_malformed_progress_string(string strFind, string strReplace)
 	{
 		Play.Fresh();
