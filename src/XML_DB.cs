@@ -66,7 +66,7 @@ public class XML_DB : MonoBehaviour {
 	public class clsSceneData	{	public int nLock;	}
 
 	public static List<clsBaseIntValue> g_lis_GV_I = new List<clsBaseIntValue>();
-	public static List<int> g_lis_GV_I_New = new List<int>();		// g_lis_GV_I of a new game (the data's defaults)
+	public static List<clsBaseIntValue> g_lis_GV_I_New = new List<clsBaseIntValue>();		// g_lis_GV_I of a new game (the data's defaults)
 	public static List<clsBaseLongValue> g_lis_GV_LG = new List<clsBaseLongValue>();
 	public static List<clsBaseStringValue> g_lis_BaseValue_S = new List<clsBaseStringValue>();
 	public static List<clsBaseIntValue> g_lis_BaseValue_I = new List<clsBaseIntValue>();
@@ -129,7 +129,7 @@ public class XML_DB : MonoBehaviour {
 
 		XMLInStream xs = XML_Open("db");
 		xs.List("GV_I", delegate(XMLInStream e){	e.Attribute("ID", out int nID).Attribute("V", out int nV);	At(g_lis_GV_I, nID).nValue = nV;	});
-		g_lis_GV_I_New = g_lis_GV_I.ConvertAll(v => (int)v.nValue);
+		g_lis_GV_I_New = g_lis_GV_I.ConvertAll(v => new clsBaseIntValue{ nValue = v.nValue });
 		xs.List("GV_LG", delegate(XMLInStream e){	e.Attribute("ID", out int nID).Attribute("V", out string sV);	At(g_lis_GV_LG, nID).lValue = long.Parse(sV, CultureInfo.InvariantCulture);	});
 		xs.List("BS", delegate(XMLInStream e){	e.Attribute("ID", out int nID).Attribute("V", out string sV);	At(g_lis_BaseValue_S, nID).sValue = sV;	});
 		xs.List("BI", delegate(XMLInStream e){	e.Attribute("ID", out int nID).Attribute("V", out int nV);	At(g_lis_BaseValue_I, nID).nValue = nV;	});

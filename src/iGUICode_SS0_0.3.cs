@@ -380,12 +380,12 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         scp.g_nWD_L_Gun = cd.nWD_L_Gun;
         scp.g_nWD_L_Mine = cd.nWD_L_Mine;
         // The player's car starts with the player's stock of items (and gets AIR, ZEUS and Gun S in Create_Cars), the others with a new game's.
-        List<int> lisItem = bPlayer ? XML_DB.g_lis_GV_I.ConvertAll(v => (int)v.nValue) : XML_DB.g_lis_GV_I_New;
-        scp.g_nItem_Gun = lisItem[1];
-        scp.g_nItem_Speed = lisItem[2];
-        scp.g_nItem_Missile = lisItem[3];
-        scp.g_nItem_Mine = lisItem[4];
-        scp.g_nItem_Shield = lisItem[7];
+        List<XML_DB.clsBaseIntValue> lisItem = bPlayer ? XML_DB.g_lis_GV_I : XML_DB.g_lis_GV_I_New;
+        scp.g_nItem_Gun = lisItem[1].nValue;
+        scp.g_nItem_Speed = lisItem[2].nValue;
+        scp.g_nItem_Missile = lisItem[3].nValue;
+        scp.g_nItem_Mine = lisItem[4].nValue;
+        scp.g_nItem_Shield = lisItem[7].nValue;
         scp.Update_Inside_Property();
         gDat_Battle.g_lis_gameobj.Add(gobj);    // the guns' target list
 
