@@ -472,8 +472,9 @@ public partial class iGUICode_SS0_0 : MonoBehaviour {
         g_n_Start_Screen_Capture = 1;
     }
 
+    // After "Login failed" the button is given back while the post is still pending, so a click posts again.
     public void button16_ClickUp(iGUIButton caller) {
-        if (g_n_Facebook_Stage != 2 || g_nFB_Share_Status != 0) return;
+        if (g_n_Facebook_Stage != 2 || g_nFB_Share_Status > 1) return;
         g_nFB_Share_Status = 1;
         button16.passive = true;
         Publish_Image_On_Facebook();

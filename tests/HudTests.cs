@@ -322,7 +322,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Result_screenshot_is_previewed_and_shared_retrying_until_signed_in()
+	public void Result_screenshot_is_previewed_and_shared_once_signed_in()
 	{
 		iGUICode_SS0_0 gui = Race(2, () => XML_DB.g_lis_Scene[0].PrizeType1 = "100_300");
 		Play.Frames(1);
@@ -334,10 +334,14 @@ public class HudTests
 		Assert.True(El(gui, "image33").enabled);
 		Assert.Equal(Screen.width, El(gui, "image33").image.width);
 
+		Assert.Equal("Post picture", Text(gui, "button16"));
 		Click(gui, "button16");
-		Play.Frames(1);
-		Assert.StartsWith("Retry ( 1 )", Text(gui, "button16"));	// not signed in: the post fails and is sent again
+		Play.Frames(10);
+		Assert.Equal("Login failed", Text(gui, "button16"));	// not signed in: the button is given back
+		Assert.False(El(gui, "button16").passive);
+		Assert.Equal(0, (int)XML_DB.g_lis_GV_I[23].nValue);
 		welvitra_fb_work.Act_LoadUserData();	// as the garage's button140 signs in
+		Click(gui, "button16");
 		Play.Frames(1);
 		Assert.Equal(1, (int)XML_DB.g_lis_GV_I[23].nValue);
 		Play.Frames(25);
