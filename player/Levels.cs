@@ -273,9 +273,9 @@ public static class Levels
 		d.g_Tex0 = Tex("dust_0"); d.g_Tex1 = Tex("dust_1"); d.g_Tex2 = Tex("dust_2");
 		Part(car, "SwiftShadow", Vector3.zero).AddComponent<SwiftShadow>();
 
-		Collider front = Part(car, "FrontCube", new Vector3(0f, 0f, 4f)).AddComponent<Collider>();
+		Collider front = Part(car, "FrontCube", new Vector3(0f, 0f, 2.5f)).AddComponent<Collider>();
 		front.isTrigger = true;
-		front.radius = 1.5f;
+		front.radius = 0.5f;
 		front.gameObject.AddComponent<FrontCube>();
 
 		GameObject shield = Part(car, "ShieldUp", Vector3.zero);

@@ -183,8 +183,10 @@ public class HudTests
 		foreach (RCKit2 c in rivals) c.g_Race_fAccDistance += 20000f;
 		Play.Frames(1);
 		Assert.All(rivals, c => Assert.Equal(0.9f, c.g_f_CPU_Car_Speed_T2));
-		// then they cruise at 0.9 of the waypoints' 120 (speed = velocity x 3), the player's car at its own pace
+		// then they cruise at 0.9 of the waypoints' 120 (speed = velocity x 3), the player's car, once past them, at its own pace
 		Play.Frames(100);
+		Until(() => p.GetComponent<Rigidbody>().velocity.magnitude * 3f > 110f
+			&& rivals.All(c => Vector3.Dot(p.transform.position - c.transform.position, p.transform.forward) > 10f));
 		float[][] arrSpd = Enumerable.Range(0, 150).Select(k => { Play.Frames(1); return Cars(gui).Select(c => c.GetComponent<Rigidbody>().velocity.magnitude * 3f).ToArray(); }).ToArray();
 		float[] arrMedian = Enumerable.Range(0, 4).Select(j => arrSpd.Select(a => a[j]).OrderBy(f => f).ElementAt(75)).ToArray();
 		Assert.InRange(arrMedian[0], 115f, 125f);

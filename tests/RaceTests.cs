@@ -193,6 +193,31 @@ public class RaceTests
 		Assert.InRange(OffTrack(cpu.transform.position), 0f, 6f);
 	}
 
+	// The front sensor sits just ahead of the car's body: a car drafting 6 units behind another is not blocked.
+	[Fact]
+	public void A_computer_car_close_behind_another_is_not_blocked()
+	{
+		dynamic[] cars = Race(false, 2);
+		dynamic me = cars[0], cpu = cars[1];
+		Until(() => cpu.g_Race_nLastSetBlock == 3, 400);
+		me.enabled = false;
+		me.g_CarCtrl.enabled = false;
+		FrontCube front = cpu.GetComponentInChildren<FrontCube>();
+		Transform tr = cpu.transform;
+		Vector3 p = tr.position, p0 = p;
+		for (int i = 0; i < 90; i++)
+		{
+			// Carried along at the computer car's pace, 6 units ahead of it when the triggers run.
+			me.transform.position = tr.position + tr.forward * 6f + (tr.position - p);
+			me.transform.rotation = tr.rotation;
+			p = tr.position;
+			StandIn.Frame();
+			Assert.Equal(0, front.g_n_FrontBlockCount);
+		}
+		Assert.True(cpu.g_CarCtrl.gC_f_accel >= 0f);
+		Assert.True(Vector3.Dot(tr.position - p0, tr.forward) > 30f);
+	}
+
 	// RCar2's (the HUD's RCKit2 cars fire through the weapon buttons, HudTests)
 	[Fact]
 	public void Car_Touch_Ctrl_fires_gun_missiles_and_mines_boosts_and_shields_for_one_item_each()
