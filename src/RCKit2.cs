@@ -70,6 +70,8 @@ public partial class RCKit2 : MonoBehaviour
 
     public float g_Race_fRunLength;
 
+    private float g_Race_fLegLength;
+
     private int g_Race_nPos;
 
     private bool g_b_ZeroWPTouch;
@@ -817,7 +819,7 @@ public partial class RCKit2 : MonoBehaviour
                 if (g_f_LowSpeedTimeCount > 5)
                 {
                     g_f_LowSpeedTimeCount = 0f;
-                    if (Mathf.Abs(transform.eulerAngles.x) > 30f)
+                    if (Mathf.Abs(Mathf.DeltaAngle(0f, transform.eulerAngles.x)) > 30f)
                     {
                         RePos(true);
                     }
@@ -1461,8 +1463,8 @@ public partial class RCKit2 : MonoBehaviour
                             {
                                 // The damage left after defence, times 10000, becomes an upward
                                 // force, clamped to [0, 3,000,000]. Power 80 against defence 50
-                                // gives 300,000. The position is a random local offset passed as a
-                                // world point, so the force can also tip the car.
+                                // gives 300,000. The position is a random offset from the car's
+                                // centre, so the force can also tip the car.
                                 lfForceAmount = missile.g_nDestoryPower - g_nArmorDefend;
                             }
                             g_n_Non_Accel_Count = 0;
@@ -1472,7 +1474,7 @@ public partial class RCKit2 : MonoBehaviour
                             Par_spawnPosition.z = UnityEngine.Random.Range(-0.5f, 0.5f);
                             float lfForce = Mathf.Clamp(lfForceAmount * 10000f, 0f, +300.0f * 10000);
                             Vector3 liftForce = Vector3.up * lfForce;
-                            GetComponent<Rigidbody>().AddForceAtPosition(liftForce, Par_spawnPosition);
+                            GetComponent<Rigidbody>().AddForceAtPosition(liftForce, transform.position + Par_spawnPosition);
                             {
                                 // Swerving to a new lane after a hit spreads cars apart.
                                 Rand_LineID();
@@ -1488,7 +1490,7 @@ public partial class RCKit2 : MonoBehaviour
                             }
                             if (g_nGameMode == 2)
                             {
-                                g_nArmorDefend = g_nArmorDefend - (int)lfForceAmount;
+                                g_nArmorDefend = g_nArmorDefend - Mathf.Max((int)lfForceAmount, 0);
                                 if (g_nArmorDefend <= 0)
                                 {
                                     g_nArmorDefend = 0;
@@ -1562,7 +1564,7 @@ public partial class RCKit2 : MonoBehaviour
                                         Par_spawnPosition.z = UnityEngine.Random.Range(-0.5f, 0.5f);
                                         float lfForce = Mathf.Clamp(lfForceAmount * 10000f, 0f, +300.0f * 10000);
                                         Vector3 liftForce = Vector3.up * lfForce;
-                                        GetComponent<Rigidbody>().AddForceAtPosition(liftForce, Par_spawnPosition);
+                                        GetComponent<Rigidbody>().AddForceAtPosition(liftForce, transform.position + Par_spawnPosition);
                                         if (!g_bPlayerControl && g_nGameMode == 10)
                                         {
                                             transform.position = g_Net_v3_Pos;
@@ -1826,10 +1828,11 @@ public partial class RCKit2 : MonoBehaviour
                     Vector3 dis_v3 = g_v3Pos_Next - g_v3Pos_Curr;
                     dis_v3.y = 0f;
                     g_Race_fRunLength = 0f;
-                    // The distance between waypoint centres is added up here, and the part of the
-                    // current segment already covered is kept in g_Race_fRunLength, so the total
-                    // progress is their sum.
-                    g_Race_fAccDistance += Vector3.Magnitude(dis_v3);
+                    // The leg just driven between waypoint centres is added up here and the one
+                    // ahead kept for the next waypoint; the part of the current leg already covered
+                    // is kept in g_Race_fRunLength, so the total progress is their sum.
+                    g_Race_fAccDistance += g_Race_fLegLength;
+                    g_Race_fLegLength = Vector3.Magnitude(dis_v3);
                 }
             }
             else

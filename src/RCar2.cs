@@ -460,7 +460,7 @@ public class RCar2 : MonoBehaviour {
 				if (g_f_LowSpeedTimeCount > 10f)
 				{
 					g_f_LowSpeedTimeCount = 0f;
-					if (Mathf.Abs(((Component)this).transform.eulerAngles.x) > 30f)
+					if (Mathf.Abs(Mathf.DeltaAngle(0f, ((Component)this).transform.eulerAngles.x)) > 30f)
 					{
 						RePos(true);
 		}
@@ -995,8 +995,8 @@ public class RCar2 : MonoBehaviour {
 				float num3 = 0f;
 				if ((bool)((UnityEngine.Object)component2))
 				{
-					// Missile damage is power minus current armor points and can be negative. That
-					// value also scales the upward knock, 1000 per point.
+					// Missile damage is power minus current armor points, none where that is
+					// negative. The difference also scales the upward knock, 1000 per point.
 					num3 = (float)component2.g_nDestoryPower - (float)g_nArmorDefend;
 				}
 			g_n_Non_Accel_Count = 0;
@@ -1006,7 +1006,7 @@ public class RCar2 : MonoBehaviour {
 				vector.y = 0f;
 				vector.z = UnityEngine.Random.Range(-0.5f, 0.5f);
 				Vector3 vector2 = Vector3.up * num3 * 1000f;
-				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, vector);
+				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, ((Component)this).transform.position + vector);
 				Rand_LineID();
 				Quaternion quaternion = Quaternion.FromToRotation(Vector3.up, Vector3.zero);
 				Vector3 position = ((Component)this).transform.position;
@@ -1019,7 +1019,7 @@ public class RCar2 : MonoBehaviour {
 				}
 				if (g_nGameMode == 2)
 				{
-					g_nArmorDefend -= (int)num3;
+					g_nArmorDefend -= Mathf.Max((int)num3, 0);
 					if (g_nArmorDefend <= 0)
 					{
 						g_nArmorDefend = 0;
@@ -1084,7 +1084,7 @@ public class RCar2 : MonoBehaviour {
 				vector.y = 0f;
 				vector.z = UnityEngine.Random.Range(-0.5f, 0.5f);
 				Vector3 vector2 = Vector3.up * num5 * 1000f;
-				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, vector);
+				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, ((Component)this).transform.position + vector);
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
 					((Component)this).transform.position = g_Net_v3_Pos;
@@ -1309,15 +1309,16 @@ public class RCar2 : MonoBehaviour {
 			num4 = num5;
 			g_v3_Target_Dir = g_v3Pos_Next - g_v3Pos_Curr;
 			g_v3_Target_Dir.y = 0f;
-			// Each sensor passed adds the straight-line length from the reached waypoint to the
-			// next one, and the live partial length resets to 0. Total progress is
-			// g_Race_fAccDistance plus g_Race_fRunLength.
+			// Each sensor passed adds the straight-line length of the leg just driven and keeps
+			// the one from the reached waypoint to the next, and the live partial length resets
+			// to 0. Total progress is g_Race_fAccDistance plus g_Race_fRunLength.
 			if (g_b_Start_Distance_Count)
 			{
 				Vector3 vector2 = g_v3Pos_Next - g_v3Pos_Curr;
 				vector2.y = 0f;
 				g_Race_fRunLength = 0f;
-				g_Race_fAccDistance += Vector3.Magnitude(vector2);
+				g_Race_fAccDistance += g_Race_fLegLength;
+				g_Race_fLegLength = Vector3.Magnitude(vector2);
 			}
 		}
 		private void Rand_LineID()
@@ -1462,6 +1463,7 @@ public class RCar2 : MonoBehaviour {
 		public float g_f_CPU_Car_Speed_T2 = 1f;
 		public float g_Race_fAccDistance;
 		public float g_Race_fRunLength;
+		float g_Race_fLegLength;
 		public float g_f_Dir_Log=1;
 		public int g_nSet_SW_Snd = 1;
 		public int g_nSet_SW_Vibra = 1;

@@ -19,7 +19,7 @@ public class WheelRot : MonoBehaviour {
 		g_v3LastPos = transform.root.position;
 	
     	// Spin grows with frame distance, per-frame time and a fixed 5000 gain.
-    	fAngle = fAngle + Time.deltaTime *500 * fSpeed * 10;
+    	fAngle = (fAngle + Time.deltaTime *500 * fSpeed * 10) % 360.0f;
     	float fRot_x = transform.parent.rotation.eulerAngles.x + fAngle;
     	// Folds the angle back by one turn whenever it goes past plus or minus 360.
     	if(fRot_x>360.0f){

@@ -264,7 +264,7 @@ public class camfollow : MonoBehaviour
             float num = 6.0f;
 
 
-            y =Mathf.LerpAngle(this.transform.eulerAngles.y, -target.eulerAngles.y,0.2f);
+            y =Mathf.LerpAngle(this.transform.eulerAngles.y, target.eulerAngles.y,0.2f);
             this.transform.rotation = Quaternion.Euler(0f, y, 0f);
             // Subtracting a downward vector raises the camera by targetHeight / 4.5, which is
             // about 1.22 units at 5.5. The 0.2 blend is applied per frame, not per second.
@@ -348,7 +348,7 @@ public class camfollow : MonoBehaviour
             float num = 4.5f;
 
 
-            y = Mathf.LerpAngle(this.transform.eulerAngles.y, -target.eulerAngles.y, 0.2f);
+            y = Mathf.LerpAngle(this.transform.eulerAngles.y, target.eulerAngles.y + 180.0f, 0.2f);
             this.transform.rotation = Quaternion.Euler(0f, y, 0f);
             // The camera sits 2.25 units away and targetHeight / 4, which is 1.375 units, above
             // the target.

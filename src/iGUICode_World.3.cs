@@ -550,7 +550,7 @@ public partial class iGUICode_World : MonoBehaviour
         form.AddField("FBID", welvitra_fb_work.g_str_User_ID);
         form.AddField("datainfo", strDataInfo);
         form.AddField("hash", hashtext);
-        WWW www = new WWW("http://www.gameserver.example/app_db/aorrdx/dataBackup.php", form);
+        WWW www = new WWW("https://www.gameserver.example/app_db/aorrdx/dataBackup.php", form);
         yield return www;
         print(www.text);
         if (www.text.Contains("000P") || www.text.Contains("001P"))
@@ -570,7 +570,7 @@ public partial class iGUICode_World : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("FBID", welvitra_fb_work.g_str_User_ID);
         form.AddField("hash", hashtext);
-        WWW www = new WWW("http://www.gameserver.example/app_db/aorrdx/dataRestore.php", form);
+        WWW www = new WWW("https://www.gameserver.example/app_db/aorrdx/dataRestore.php", form);
         yield return www;
         print(www.text);
         if (www.text.Contains("Done"))

@@ -31,7 +31,7 @@ public class objtex : MonoBehaviour {
 						break;
 					case 2 :
 						
-						strMat =GetComponent<Renderer> ().materials[i0].GetTexture(0).name;
+						strMat =GetComponent<Renderer> ().materials[i0].mainTexture.name;
 						Texture _brake = Resources.Load("objtex/"+ strResource +"/050/"+ strMat) as Texture;
 						GetComponent<Renderer> ().materials[i0].SetTexture("node_2", _brake);
 						print(nQty +"  "+strMat);
@@ -39,7 +39,7 @@ public class objtex : MonoBehaviour {
 						break;
 					case 1 :
 						
-						strMat =GetComponent<Renderer> ().materials[i0].GetTexture(0).name;
+						strMat =GetComponent<Renderer> ().materials[i0].mainTexture.name;
 						Texture2D _light = Resources.Load("ingame/Brakes") as Texture2D;
 						GetComponent<Renderer> ().materials[i0].mainTexture= _light;
 						

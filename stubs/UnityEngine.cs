@@ -273,24 +273,14 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		static readonly List<string> s_lisPropID = new List<string> { "_MainTex" };
 		Dictionary<string, Texture> m_dicTex = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> m_dicOffset = new Dictionary<string, Vector2>();
 
 		public Material() { }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get { return GetTexture(0); } set { SetTexture("_MainTex", value); } }
-		public Texture GetTexture(int nameID)
-		{
-			Texture t;
-			return nameID >= 0 && nameID < s_lisPropID.Count && m_dicTex.TryGetValue(s_lisPropID[nameID], out t) ? t : null;
-		}
-		public void SetTexture(string name, Texture value)
-		{
-			if (!s_lisPropID.Contains(name)) s_lisPropID.Add(name);
-			m_dicTex[name] = value;
-		}
+		public Texture mainTexture { get { Texture t; return m_dicTex.TryGetValue("_MainTex", out t) ? t : null; } set { SetTexture("_MainTex", value); } }
+		public void SetTexture(string name, Texture value) { m_dicTex[name] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { m_dicOffset[name] = value; }
 
 		internal Material Copy()

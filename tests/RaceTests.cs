@@ -323,7 +323,7 @@ public class RaceTests
 		Assert.Equal(300, car.g_nArmorDefend);
 		Assert.InRange(tr.position.y, -0.01f, 0.01f);        // its push (RCar2: down) goes into the road
 
-		// Missiles: armour - (power - armour), none while the shield is up.
+		// Missiles: armour less what the power exceeds it by, none while the shield is up.
 		Action<int> missile = n =>
 		{
 			Missile m = shot("PreFabWeap/Missile_G", tr.forward).GetComponent<Missile>();
@@ -335,6 +335,8 @@ public class RaceTests
 		missile(900);
 		Assert.Equal(300, car.g_nArmorDefend);
 		Play.Frames(95);
+		missile(200);
+		Assert.Equal(300, car.g_nArmorDefend);
 		missile(450);
 		Assert.Equal(150, car.g_nArmorDefend);
 		Assert.True(car.g_bRun);
@@ -364,9 +366,9 @@ public class RaceTests
 			Play.Frames(20);
 			Vector3 d = cam.transform.position - car.position;
 			Assert.InRange(d.magnitude, 1f, 20f);
-			// Behind the car in views 0, 11 and 12, ahead of it in 1, 2 and 10 (3 and 13 turn with -yaw).
-			int nSide = v % 10 == 3 ? 0 : (v == 0 || v == 11 || v == 12 ? -1 : 1);
-			if (nSide != 0) Assert.Equal(nSide, Math.Sign(Vector3.Dot(d, car.forward)));
+			// Behind the car in views 0, 3, 11 and 12, ahead of it in 1, 2, 10 and 13.
+			int nSide = v == 0 || v == 3 || v == 11 || v == 12 ? -1 : 1;
+			Assert.Equal(nSide, Math.Sign(Vector3.Dot(d, car.forward)));
 		}
 		Assert.Equal(fFar, cam.farClipPlane);
 		Assert.Equal(nFog == 1, RenderSettings.fog);

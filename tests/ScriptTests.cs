@@ -283,6 +283,8 @@ public class ScriptTests
 		t.nType = 0;
 		t.TexUpdate(3);
 		Assert.Equal("body", TexName(body));
+		t.TexUpdate(2);
+		Assert.Equal("body", TexName(body));
 		t.TexUpdate(1);
 		Assert.Equal("Brakes", TexName(body));
 	}
