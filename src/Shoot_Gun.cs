@@ -154,7 +154,7 @@ void Fire_T0(){
 			objB = (Instantiate (gobj_Bullet_1, v3121f, quat)) as GameObject;
 		}
 		// With the sound setting at 0, the bullet's own audio is stopped.
-		if((int)XML_DB.g_lis_GV_I[13].nValue == 0){
+		if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
 			objB.GetComponent<AudioSource>().Stop();
 		}
 		bullet blt_AI = objB.GetComponent<bullet>();
@@ -273,7 +273,7 @@ void Fire_T1(){
 		}else{
 			objB = (Instantiate (gobj_Bullet_1, v3121f, quat)) as GameObject;
 		}
-		if((int)XML_DB.g_lis_GV_I[13].nValue == 0){
+		if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
 			objB.GetComponent<AudioSource>().Stop();
 		}
 		bullet blt_AI = objB.GetComponent<bullet>();

@@ -62,7 +62,7 @@ public class Shoot_Mine : MonoBehaviour {
 				gDat_Battle.g_lis_gameobj.Add(obj);
 				Mine mine = obj.GetComponent<Mine>();
 				mine.g_nDestoryPower = g_DestoryPower;
-				if((int)XML_DB.g_lis_GV_I[13].nValue == 0){
+				if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
 					obj.GetComponent<AudioSource>().Stop();
 				}
 			}else if(g_nStep==1){

@@ -245,7 +245,7 @@ public class Shoot_Missile : MonoBehaviour {
 		mis.g_nDestoryPower = g_lis_MissilePPT[nID].nPower;
 		
 		if((bool)obj){
-			if((int)XML_DB.g_lis_GV_I[13].nValue == 0){
+			if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
 				obj.GetComponent<AudioSource>().Stop();
 			}
 			// Launch speed is the table speed along the missile's own forward.

@@ -270,9 +270,9 @@ public class XML_DB : MonoBehaviour {
 		return Get_WeaponDetail_Price(nSelOne, nSelTwo, nSeq) == 0 || g_lis_WD_Own.Contains(nCarID + "_" + nSelOne + "_" + nSelTwo + "_" + nSeq);
 	}
 
-	//--- sound effect nID = AudioSource nID of the XML_DB object, when sound (GV_I[13]) is on
+	//--- sound effect nID = AudioSource nID of the XML_DB object, when sound (GE_GLOBAL_VAL.SOUND_OZE) is on
 	public static void SndEffect_Play(int nID){
-		if(g_lis_GV_I.Count <= 13 || (int)g_lis_GV_I[13].nValue != 1 || !g_Inst)	return;
+		if(g_lis_GV_I.Count <= (int)GE_GLOBAL_VAL.SOUND_OZE || (int)g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue != 1 || !g_Inst)	return;
 		AudioSource[] arrSnd = g_Inst.GetComponents<AudioSource>();
 		if(nID >= 0 && nID < arrSnd.Length)
 			arrSnd[nID].Play();

@@ -356,13 +356,13 @@ public class RaceTests
 	public void The_chase_camera_follows_the_players_car_in_each_view(int nField, int nFog, float fFar, int[] aView)
 	{
 		Transform car = Race(false, 1)[0].transform;
-		XML_DB.g_lis_GV_I[64].nValue = nField;
-		XML_DB.g_lis_GV_I[63].nValue = nFog;
+		XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.CAMARA_FIELD_VIEW].nValue = nField;
+		XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.CAMARA_FOGGY].nValue = nFog;
 		Play.Frames(95);
 		Camera cam = GameObject.Find("Main Camera").GetComponent<Camera>();
 		foreach (int v in aView)
 		{
-			XML_DB.g_lis_GV_I[62].nValue = v;
+			XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.CAMARA_VIEW].nValue = v;
 			Play.Frames(20);
 			Vector3 d = cam.transform.position - car.position;
 			Assert.InRange(d.magnitude, 1f, 20f);

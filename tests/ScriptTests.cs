@@ -296,7 +296,7 @@ public class ScriptTests
 	{
 		Play.Fresh();
 		Level(2);
-		XML_DB.g_lis_GV_I[13].nValue = nSound;
+		XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue = nSound;
 		Play.Frames(1);
 		Assert.Equal(nSound == 1, Placed(typeof(SndControl)).GetComponentInChildren<AudioSource>().isPlaying);
 	}
@@ -309,7 +309,7 @@ public class ScriptTests
 		Play.Fresh();
 		Levels.Register();
 		StandIn.LoadLevelNow(2);
-		XML_DB.g_lis_GV_I[13].nValue = nSound;
+		XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue = nSound;
 		Play.Frames(2);		// the HUD makes the cars in its Start, their weapons start a frame later
 		RCKit2 player = RaceCar(0), back = RaceCar(2), side = RaceCar(1);
 		player.Car_Touch_Ctrl(2, 0, 0, 0);

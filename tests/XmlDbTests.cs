@@ -28,7 +28,7 @@ public class XmlDbTests
 		Assert.True(XML_DB.g_bLoad_Done);
 		Assert.Equal(69, XML_DB.g_lis_GV_I.Count);
 		Assert.Equal(5000, (int)XML_DB.g_lis_GV_I[0].nValue);
-		Assert.Equal(1, (int)XML_DB.g_lis_GV_I[13].nValue);
+		Assert.Equal(1, (int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue);
 		Assert.Equal(1, (int)XML_DB.g_lis_GV_I[50].nValue);
 		Assert.Equal("ShowCar", (string)XML_DB.g_lis_BaseValue_S[78].sValue);
 		Assert.Equal("gamedata?tag=hashcoin", (string)XML_DB.g_lis_BaseValue_S[262].sValue);
