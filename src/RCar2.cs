@@ -36,35 +36,32 @@ public class RCar2 : MonoBehaviour {
  {
 		// Keeps a controller assigned in the Inspector and only looks it up when the field is
 		// empty.
-		if (!((UnityEngine.Object)g_CarCtrl))
+		if (!g_CarCtrl)
 		{
-			g_CarCtrl = ((Component)this).GetComponent<RCCCarControllerV2>();
+			g_CarCtrl = GetComponent<RCCCarControllerV2>();
 		}
 		// The last spline whose name contains "WP1" becomes the driving line. Without one, every
 		// spline query in the AI and RePos fails.
-		Spline[] array = UnityEngine.Object.FindObjectsOfType(typeof(Spline)) as Spline[];
-		Spline[] array2 = array;
-		foreach (Spline val in array2)
+		Spline[] spl = FindObjectsOfType(typeof(Spline)) as Spline[];
+		foreach (Spline splLoop in spl)
 		{
-			if (((UnityEngine.Object)val).name.Contains("WP1"))
+			if (splLoop.name.Contains("WP1"))
 			{
-				spline = val;
+				spline = splLoop;
 			}
 		}
 		// The shield mesh starts hidden. If there are several children, the last one found is
 		// used.
-		Component[] componentsInChildren = ((Component)this).GetComponentsInChildren<ShieldUp>();
-		Component[] array3 = componentsInChildren;
-		foreach (ShieldUp val2 in array3)
+		Component[] objs = GetComponentsInChildren<ShieldUp>();
+		foreach (ShieldUp spt in objs)
 		{
-			g_scp_ShieldUP = val2;
-			((Component)g_scp_ShieldUP).GetComponent<Renderer>().enabled = false;
+			g_scp_ShieldUP = spt;
+			g_scp_ShieldUP.GetComponent<Renderer>().enabled = false;
 		}
-		componentsInChildren = ((Component)this).GetComponentsInChildren<FrontCube>();
-		Component[] array4 = componentsInChildren;
-		foreach (FrontCube val3 in array4)
+		objs = GetComponentsInChildren<FrontCube>();
+		foreach (FrontCube spt in objs)
 		{
-			g_scp_FrontCube = val3;
+			g_scp_FrontCube = spt;
 		}
  }
  private void MultiP_Running()
@@ -93,7 +90,7 @@ public class RCar2 : MonoBehaviour {
 			}
 			// The shadow is switched off while the car is tilted past 45°, so AI steering pauses
 			// while the car is rolled or flipped.
-			if (!((Behaviour)g_SShadow).enabled)
+			if (!g_SShadow.enabled)
 			{
 				return;
 			}
@@ -107,32 +104,32 @@ public class RCar2 : MonoBehaviour {
 					return;
 				}
 			}
-			Vector3 forward = ((Component)this).transform.forward;
-			forward.y = 0f;
-			Vector3 right = ((Component)this).transform.right;
-			right.y = 0f;
-			float num = Vector3.Angle(forward, g_v3_Target_Dir);
-			float num2 = Vector3.Angle(right, g_v3_Target_Dir);
-			int num3 = 0;
-			Vector3 vector = Vector3.zero;
+			Vector3 v3_CarFWD = transform.forward;
+			v3_CarFWD.y = 0f;
+			Vector3 v3_CarRIG = transform.right;
+			v3_CarRIG.y = 0f;
+			float angle = Vector3.Angle(v3_CarFWD, g_v3_Target_Dir);
+			float angle2 = Vector3.Angle(v3_CarRIG, g_v3_Target_Dir);
+			int nRunMode = 0;
+			Vector3 next_pos = Vector3.zero;
 			// Look-ahead grows with speed. At a velocity of 20 the probe sits 10 + 20/2 = 20 units
 			// in front.
-			vector = ((Component)this).transform.position + ((Component)this).transform.forward * (10f + ((Component)this).GetComponent<Rigidbody>().velocity.magnitude / 2f);
-			float num4 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
+			next_pos = transform.position + transform.forward * (10f + GetComponent<Rigidbody>().velocity.magnitude / 2f);
+			float curSpeed = GetComponent<Rigidbody>().velocity.magnitude * 3f;
 			// Mode 0 follows the spline, 1 means the waypoint heading is 80–90° off, and 2 means
 			// the car is badly turned or stuck against something in front. From mode 2 it reverses
 			// or drives forward depending on the side that was hit.
-			if (num > 80f)
+			if (angle > 80f)
 			{
-				num3 = 1;
+				nRunMode = 1;
 			}
-			if (num >= 90f)
+			if (angle >= 90f)
 			{
-				num3 = 2;
+				nRunMode = 2;
 			}
 			if (g_scp_FrontCube.g_n_FrontBlockCount > 50)
 			{
-				num3 = 2;
+				nRunMode = 2;
 			}
 			// If the front-block count sits unchanged for more than 20 AI ticks, the obstacle is
 			// treated as gone and the counters are cleared, so the car does not stay in recovery
@@ -152,67 +149,67 @@ public class RCar2 : MonoBehaviour {
 					g_scp_FrontCube.g_n_FrontBlockCount = 0;
 				}
 			}
-			float num5 = num;
-			float num6 = num2;
-			if (num3 == 0)
+			float ang = angle;
+			float ang2 = angle2;
+			if (nRunMode == 0)
 			{
 				
-				Vector3 zero = Vector3.zero;
-				Quaternion quaternion = default(Quaternion);
-				float num7 = SplineUtils.WrapValue(spline.GetClosestPointParam(vector, iterations) + offset, 0f, 1f, wMode);
+				Vector3 target_Pos = Vector3.zero;
+				Quaternion target_Rot = default(Quaternion);
+				float p = SplineUtils.WrapValue(spline.GetClosestPointParam(next_pos, iterations) + offset, 0f, 1f, wMode);
 			g_nAntiSODir = 1;
-				zero = spline.GetPositionOnSpline(num7);
-				quaternion = spline.GetOrientationOnSpline(num7);
-				zero += quaternion * Vector3.up * 0f;
+				target_Pos = spline.GetPositionOnSpline(p);
+				target_Rot = spline.GetOrientationOnSpline(p);
+				target_Pos += target_Rot * Vector3.up * 0f;
 				// Shifts the aim sideways from the spline centre by the car's lane value, so cars
 				// spread across the track width.
-				zero += quaternion * Vector3.right * g_fRaceTrackLineID*g_nAntiSODir;
-				Vector3 normalized = Vector3.Normalize(zero - ((Component)this).transform.position);
-				normalized.y = 0f;
-				Vector3 forward2 = ((Component)this).transform.forward;
-				forward2.y = 0f;
-				Vector3 right2 = ((Component)this).transform.right;
-				right2.y = 0f;
-				float num8 = Vector3.Angle(forward2, normalized);
-				float num9 = Vector3.Angle(right2, normalized);
-				num5 = num8;
-				num6 = num9;
+				target_Pos += target_Rot * Vector3.right * g_fRaceTrackLineID*g_nAntiSODir;
+				Vector3 targetDir = Vector3.Normalize(target_Pos - transform.position);
+				targetDir.y = 0f;
+				Vector3 myFwd = transform.forward;
+				myFwd.y = 0f;
+				Vector3 myRig = transform.right;
+				myRig.y = 0f;
+				float angle_Fwd = Vector3.Angle(myFwd, targetDir);
+				float angle_Rig = Vector3.Angle(myRig, targetDir);
+				ang = angle_Fwd;
+				ang2 = angle_Rig;
 			}
-			g_f_FaceToTargetAngle = num5;
-			if (num3 < 2)
+			g_f_FaceToTargetAngle = ang;
+			if (nRunMode < 2)
 			{
 				g_n_HitSide = 0;
 				// Angle() has no sign. The angle to the right vector tells the side: over 90°
 				// means the target is to the left, so the steer angle goes negative.
-				if (num6 > 90f)
+				if (ang2 > 90f)
 				{
-					g_CarCtrl.FrontLeftWheelCollider.steerAngle = (0f - num5);
-					g_CarCtrl.FrontRightWheelCollider.steerAngle = (0f - num5);
+					g_CarCtrl.FrontLeftWheelCollider.steerAngle = -ang;
+					g_CarCtrl.FrontRightWheelCollider.steerAngle = -ang;
 		}
 		else
 		{
-					g_CarCtrl.FrontLeftWheelCollider.steerAngle = num5;
-					g_CarCtrl.FrontRightWheelCollider.steerAngle = num5;
+					g_CarCtrl.FrontLeftWheelCollider.steerAngle = ang;
+					g_CarCtrl.FrontRightWheelCollider.steerAngle = ang;
 		}
 		// Holds speed within ±5 of the target. Between target and target+5 the car coasts, above
 		// that it brakes, and more than 5 below it accelerates.
-		float num10 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
-				if (num10 > g_fTargetSpeed)
+		float spd = GetComponent<Rigidbody>().velocity.magnitude * 3f;
+				if (spd > g_fTargetSpeed)
 				{
 					g_CarCtrl.motorInput = 0f;
 				}
-				if (num10 > g_fTargetSpeed + 5f)
+				if (spd > g_fTargetSpeed + 5f)
 				{
 					g_CarCtrl.motorInput = -1f;
 				}
-				if (num10 < g_fTargetSpeed - 5f)
+				if (spd < g_fTargetSpeed - 5f)
 				{
 					g_CarCtrl.motorInput = 1f;
 				}
 			}
 			else if (g_n_HitSide < 2)
 			{
-				if (num6 <= 90f)
+				if (ang2 <= 90f)
 				{
 					g_CarCtrl.FrontLeftWheelCollider.steerAngle = -15f;
 					g_CarCtrl.FrontRightWheelCollider.steerAngle = -15f;
@@ -226,7 +223,7 @@ public class RCar2 : MonoBehaviour {
 			}
 			else if (g_n_HitSide == 2)
 			{
-				if (num6 <= 90f)
+				if (ang2 <= 90f)
 				{
 					g_CarCtrl.FrontLeftWheelCollider.steerAngle = 15f;
 					g_CarCtrl.FrontRightWheelCollider.steerAngle = 15f;
@@ -238,8 +235,8 @@ public class RCar2 : MonoBehaviour {
 				}
 				g_CarCtrl.motorInput = 1f;
 			}
-			float num11 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
-			g_str_Msg = "steerangle " + g_CarCtrl.FrontLeftWheelCollider.steerAngle+ "targetspeed " + g_fTargetSpeed + "curspeed " + num11 + "motorinput " + g_CarCtrl.motorInput + "moving type " + num3 + "  fAngle Target  " + num.ToString("0.0") + " target right " + num2.ToString("0.0") + " hit side " + g_n_HitSide + " FC " + g_scp_FrontCube.g_n_FrontBlockCount;
+			float fSpeedNow = GetComponent<Rigidbody>().velocity.magnitude * 3f;
+			g_str_Msg = "steerangle " + g_CarCtrl.FrontLeftWheelCollider.steerAngle+ "targetspeed " + g_fTargetSpeed + "curspeed " + fSpeedNow + "motorinput " + g_CarCtrl.motorInput + "moving type " + nRunMode + "  fAngle Target  " + angle.ToString("0.0") + " target right " + angle2.ToString("0.0") + " hit side " + g_n_HitSide + " FC " + g_scp_FrontCube.g_n_FrontBlockCount;
 		}
 		/// <summary>
 		/// Older AI driver that aims 88 units ahead and has its own tree-hit recovery. Update does
@@ -255,7 +252,7 @@ public class RCar2 : MonoBehaviour {
 			{
 				return;
 			}
-			if (!((Behaviour)g_SShadow).enabled)
+			if (!g_SShadow.enabled)
 			{
 				return;
 			}
@@ -264,20 +261,20 @@ public class RCar2 : MonoBehaviour {
 			{
 				return;
 			}
-			Vector3 forward = ((Component)this).transform.forward;
-			forward.y = 0f;
-			float num = Vector3.Angle(forward, g_v3_Target_Dir);
+			Vector3 v3_CarFWD = transform.forward;
+			v3_CarFWD.y = 0f;
+			float angle = Vector3.Angle(v3_CarFWD, g_v3_Target_Dir);
 			g_str_Msg = "front cube  " + g_scp_FrontCube.g_n_FrontBlockCount + "  " + g_n_HitTreeCount + "  " + g_b_HitTree;
-			Vector3 zero = Vector3.zero;
-			zero = ((Component)this).transform.position + ((Component)this).transform.forward * 88f;
-			float num2 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
+			Vector3 next_pos = Vector3.zero;
+			next_pos = transform.position + transform.forward * 88f;
+			float curSpeed = GetComponent<Rigidbody>().velocity.magnitude * 3f;
 			// The gap between 90° and 100° keeps the backward-facing state from flickering at the
 			// edge.
-			if (num < 90f)
+			if (angle < 90f)
 			{
 				g_b_BackFacing = false;
 			}
-			if (num >= 100f)
+			if (angle >= 100f)
 			{
 				g_b_BackFacing = true;
 			}
@@ -302,54 +299,54 @@ public class RCar2 : MonoBehaviour {
 			}
 			if (g_b_BackFacing)
 			{
-				zero = g_v3Pos_Next;
+				next_pos = g_v3Pos_Next;
 			}
 			else
 			{
-				zero = ((Component)this).transform.position + ((Component)this).transform.forward * 88f;
+				next_pos = transform.position + transform.forward * 88f;
 			}
-			Vector3 zero2 = Vector3.zero;
-			Quaternion quaternion = default(Quaternion);
-			float num3 = SplineUtils.WrapValue(spline.GetClosestPointParam(zero, iterations) + offset, 0f, 1f, wMode);
+			Vector3 target_Pos = Vector3.zero;
+			Quaternion target_Rot = default(Quaternion);
+			float p = SplineUtils.WrapValue(spline.GetClosestPointParam(next_pos, iterations) + offset, 0f, 1f, wMode);
 			g_nAntiSODir = 1;
-			zero2 = spline.GetPositionOnSpline(num3);
-			quaternion = spline.GetOrientationOnSpline(num3);
-			zero2 += quaternion * Vector3.up * 0f;
-			zero2 += quaternion * Vector3.right * g_fRaceTrackLineID*g_nAntiSODir;
-			Vector3 normalized = Vector3.Normalize(zero2 - ((Component)this).transform.position);
-			normalized.y = 0f;
-			Vector3 forward2 = ((Component)this).transform.forward;
-			forward2.y = 0f;
-			Vector3 right = ((Component)this).transform.right;
-			right.y = 0f;
-			float num4 = Vector3.Angle(forward2, normalized);
-			float num5 = Vector3.Angle(right, normalized);
-			float num6 = 1f;
-			float num7 = 0f;
-			float num8 = num4;
-			g_f_FaceToTargetAngle = num4;
+			target_Pos = spline.GetPositionOnSpline(p);
+			target_Rot = spline.GetOrientationOnSpline(p);
+			target_Pos += target_Rot * Vector3.up * 0f;
+			target_Pos += target_Rot * Vector3.right * g_fRaceTrackLineID*g_nAntiSODir;
+			Vector3 targetDir = Vector3.Normalize(target_Pos - transform.position);
+			targetDir.y = 0f;
+			Vector3 myFwd = transform.forward;
+			myFwd.y = 0f;
+			Vector3 myRig = transform.right;
+			myRig.y = 0f;
+			float angle_Fwd = Vector3.Angle(myFwd, targetDir);
+			float angle_Rig = Vector3.Angle(myRig, targetDir);
+			float lfBrake = 1f;
+			float steer = 0f;
+			float ang = angle_Fwd;
+			g_f_FaceToTargetAngle = angle_Fwd;
 			if (!g_b_BackFacing)
 			{
-				if (num5 > 90f)
+				if (angle_Rig > 90f)
 				{
-					g_CarCtrl.FrontLeftWheelCollider.steerAngle = (0f - num8);
-					g_CarCtrl.FrontRightWheelCollider.steerAngle = (0f - num8);
+					g_CarCtrl.FrontLeftWheelCollider.steerAngle = -ang;
+					g_CarCtrl.FrontRightWheelCollider.steerAngle = -ang;
 		}
 		else
 		{
-					g_CarCtrl.FrontLeftWheelCollider.steerAngle = num8;
-					g_CarCtrl.FrontRightWheelCollider.steerAngle = num8;
+					g_CarCtrl.FrontLeftWheelCollider.steerAngle = ang;
+					g_CarCtrl.FrontRightWheelCollider.steerAngle = ang;
 		}
-		float num9 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
-				if (num9 > g_fTargetSpeed)
+		float spd = GetComponent<Rigidbody>().velocity.magnitude * 3f;
+				if (spd > g_fTargetSpeed)
 				{
 					g_CarCtrl.motorInput = 0f;
 				}
-				if (num9 > g_fTargetSpeed + 5f)
+				if (spd > g_fTargetSpeed + 5f)
 				{
 					g_CarCtrl.motorInput = -1f;
 				}
-				if (num9 < g_fTargetSpeed - 5f)
+				if (spd < g_fTargetSpeed - 5f)
 				{
 					g_CarCtrl.motorInput = 1f;
 				}
@@ -358,19 +355,19 @@ public class RCar2 : MonoBehaviour {
 				if (g_nRunStage == 1 && g_b_HitTree && g_scp_FrontCube.g_n_FrontBlockCount > 10)
 				{
 					g_n_HitTreeCount++;
-					float num10 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
+					float spdt = GetComponent<Rigidbody>().velocity.magnitude * 3f;
 					if (g_n_HitTreeCount < 20)
 					{
 						g_CarCtrl.motorInput = -1f;
-						if (num5 > 90f)
+						if (angle_Rig > 90f)
 						{
-							g_CarCtrl.FrontLeftWheelCollider.steerAngle = (0f - num8);
-							g_CarCtrl.FrontRightWheelCollider.steerAngle = (0f - num8);
+							g_CarCtrl.FrontLeftWheelCollider.steerAngle = -ang;
+							g_CarCtrl.FrontRightWheelCollider.steerAngle = -ang;
 						}
 						else
 						{
-							g_CarCtrl.FrontLeftWheelCollider.steerAngle = num8;
-							g_CarCtrl.FrontRightWheelCollider.steerAngle = num8;
+							g_CarCtrl.FrontLeftWheelCollider.steerAngle = ang;
+							g_CarCtrl.FrontRightWheelCollider.steerAngle = ang;
 						}
 					}
 					else
@@ -385,7 +382,7 @@ public class RCar2 : MonoBehaviour {
 			}
 			else
 			{
-				if (num5 <= 90f)
+				if (angle_Rig <= 90f)
 				{
 					g_CarCtrl.FrontLeftWheelCollider.steerAngle = -10f;
 					g_CarCtrl.FrontRightWheelCollider.steerAngle = -10f;
@@ -405,16 +402,16 @@ public class RCar2 : MonoBehaviour {
 		/// </summary>
 		private void RePos(bool bReqFace2Next)
 		{
-			Vector3 position = ((Component)this).transform.position;
-			Vector3 zero = Vector3.zero;
-			Quaternion quaternion = default(Quaternion);
-			float num = SplineUtils.WrapValue(spline.GetClosestPointParam(position, iterations) + offset, 0f, 1f, wMode);
-			zero = spline.GetPositionOnSpline(num);
-			((Component)this).transform.position = zero;
+			Vector3 v3_Pos_Curr = transform.position;
+			Vector3 target_Pos = Vector3.zero;
+			Quaternion target_Rot = default(Quaternion);
+			float p = SplineUtils.WrapValue(spline.GetClosestPointParam(v3_Pos_Curr, iterations) + offset, 0f, 1f, wMode);
+			target_Pos = spline.GetPositionOnSpline(p);
+			transform.position = target_Pos;
 			if (bReqFace2Next)
 			{
-				((Component)this).transform.position = g_v3Pos_Curr;
-				((Component)this).transform.LookAt(g_v3Pos_Next);
+				transform.position = g_v3Pos_Curr;
+				transform.LookAt(g_v3Pos_Next);
 				g_b_HitTree = false;
 				g_n_HitTreeCount = 0;
 			 g_n_FrontBlockCountHere = 0;
@@ -438,8 +435,8 @@ public class RCar2 : MonoBehaviour {
 		{
 			g_b_InitG = false;
 			Set_Init_Target_Dir();
-			g_v3Pos_Curr = ((Component)this).transform.position;
-			g_SShadow = ((Component)this).GetComponentInChildren<LostPolygon.SwiftShadows.SwiftShadow>();
+			g_v3Pos_Curr = transform.position;
+			g_SShadow = GetComponentInChildren<LostPolygon.SwiftShadows.SwiftShadow>();
 			gobj_Heli_0 = Resources.Load("PreFabWeap/Heli_0", typeof(GameObject)) as GameObject;
 		}
 		MultiP_Running();
@@ -453,14 +450,14 @@ public class RCar2 : MonoBehaviour {
 		// stuck on a tree goes to the waypoint. Otherwise it snaps onto the spline.
 		if (g_nRunStage == 1 || g_b_HitTree)
 		{
-			float num = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
-			if (num < 10f)
+			float curSpeed = GetComponent<Rigidbody>().velocity.magnitude * 3f;
+			if (curSpeed < 10f)
 			{
 				g_f_LowSpeedTimeCount += Time.deltaTime;
 				if (g_f_LowSpeedTimeCount > 10f)
 				{
 					g_f_LowSpeedTimeCount = 0f;
-					if (Mathf.Abs(Mathf.DeltaAngle(0f, ((Component)this).transform.eulerAngles.x)) > 30f)
+					if (Mathf.Abs(Mathf.DeltaAngle(0f, transform.eulerAngles.x)) > 30f)
 					{
 						RePos(true);
 		}
@@ -479,7 +476,7 @@ public class RCar2 : MonoBehaviour {
 				g_f_LowSpeedTimeCount = 0f;
 			}
 			// Reaching speed 80 shows the car has got free of the tree, so the tree recovery ends.
-			if (num > 80f && g_b_HitTree)
+			if (curSpeed > 80f && g_b_HitTree)
 			{
 				g_b_HitTree = false;
 				g_n_HitTreeCount = 0;
@@ -502,12 +499,12 @@ public class RCar2 : MonoBehaviour {
 		// refreshes it every frame and the trigger handler folds it into the total.
 		if (g_b_Start_Distance_Count && !g_b_Req_StopCount_Distance)
 		{
-			Vector3 vector = ((Component)this).transform.position - g_v3Pos_Curr;
-			vector.y = 0f;
-			g_Race_fRunLength = Vector3.Magnitude(vector);
+			Vector3 dis_v3 = transform.position - g_v3Pos_Curr;
+			dis_v3.y = 0f;
+			g_Race_fRunLength = Vector3.Magnitude(dis_v3);
 		}
 		// Falling below y = 0 means the car left the track, so it goes back to the last waypoint.
-		if (((Component)this).transform.position.y < 0f)
+		if (transform.position.y < 0f)
 		{
 			RePos(true);
 		}
@@ -515,18 +512,18 @@ public class RCar2 : MonoBehaviour {
 		{
 			g_faccRaceTime += Time.deltaTime;
 		}
-		bool enabled = true;
+		bool bPar = true;
 		// Euler angles run from 0 to 360. Tilts over 45° either way (45–180 or 180–315) on pitch
 		// or roll count as overturned.
-		if (((Component)this).transform.eulerAngles.x > 45f && ((Component)this).transform.eulerAngles.x < 180f || ((Component)this).transform.eulerAngles.x < 315f && ((Component)this).transform.eulerAngles.x > 180f)
+		if (transform.eulerAngles.x > 45f && transform.eulerAngles.x < 180f || transform.eulerAngles.x < 315f && transform.eulerAngles.x > 180f)
 		{
-			enabled = false;
+			bPar = false;
 		}
-		else if (((Component)this).transform.eulerAngles.z > 45f && ((Component)this).transform.eulerAngles.z < 180f || ((Component)this).transform.eulerAngles.z < 315f && ((Component)this).transform.eulerAngles.z > 180f)
+		else if (transform.eulerAngles.z > 45f && transform.eulerAngles.z < 180f || transform.eulerAngles.z < 315f && transform.eulerAngles.z > 180f)
 		{
-			enabled = false;
+			bPar = false;
 		}
-		((Behaviour)g_SShadow).enabled = enabled;
+		g_SShadow.enabled = bPar;
 		Net_SendInfo();
  }
 
@@ -551,7 +548,7 @@ public class RCar2 : MonoBehaviour {
 				if (g_nNetSendCount > 2)
 				{
 					g_nNetSendCount = 0;
-					NetCoreWork.Send2O_CarInfo(g_nSID, g_CarCtrl.FrontLeftWheelCollider.motorTorque, g_CarCtrl.FrontRightWheelCollider.motorTorque, g_CarCtrl.RearLeftWheelCollider.motorTorque, g_CarCtrl.RearRightWheelCollider.motorTorque, g_CarCtrl.currentGear, ((Component)g_CarCtrl).GetComponent<Rigidbody>().velocity, ((Component)this).transform.position, ((Component)this).transform.forward, ((Component)this).transform.rotation, g_CarCtrl.motorInput, g_CarCtrl.boostInput, g_CarCtrl.maxspeed, g_CarCtrl.FrontLeftWheelCollider.steerAngle, g_Script_Now_Missile.g_n_WeaponOritent);
+					NetCoreWork.Send2O_CarInfo(g_nSID, g_CarCtrl.FrontLeftWheelCollider.motorTorque, g_CarCtrl.FrontRightWheelCollider.motorTorque, g_CarCtrl.RearLeftWheelCollider.motorTorque, g_CarCtrl.RearRightWheelCollider.motorTorque, g_CarCtrl.currentGear, g_CarCtrl.GetComponent<Rigidbody>().velocity, transform.position, transform.forward, transform.rotation, g_CarCtrl.motorInput, g_CarCtrl.boostInput, g_CarCtrl.maxspeed, g_CarCtrl.FrontLeftWheelCollider.steerAngle, g_Script_Now_Missile.g_n_WeaponOritent);
 				g_nSID++;
 				}
 		}
@@ -572,7 +569,7 @@ public class RCar2 : MonoBehaviour {
 				}
 				for (int n = 0; n < RedLightsSpeedUp.Length; n++)
 				{
-					((Behaviour)RedLightsSpeedUp[n]).enabled = bLightOn;
+					RedLightsSpeedUp[n].enabled = bLightOn;
 				}
 			}
 			else if (g_n_SpeedUpStage == 0)
@@ -580,7 +577,7 @@ public class RCar2 : MonoBehaviour {
 				g_n_SpeedUpStage = 1;
 				for (int n = 0; n < RedLightsSpeedUp.Length; n++)
 				{
-					((Behaviour)RedLightsSpeedUp[n]).enabled = false;
+					RedLightsSpeedUp[n].enabled = false;
 				}
 			}
  }
@@ -592,11 +589,11 @@ public class RCar2 : MonoBehaviour {
 		public void Car_Touch_Ctrl(int nType, int _Dir, int nPara0, int nPara1)
 		{
 			// This speed factor is worked out but not used by any action below.
-			float num = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 14f;
-			float num2 = 1f;
-			num = Mathf.Clamp(num, 50f, 190f);
-			num2 = 1.25f - num / 200f;
-			bool flag = false;
+			float new_Local_Speed = GetComponent<Rigidbody>().velocity.magnitude * 14f;
+			float lfBrakeMag = 1f;
+			new_Local_Speed = Mathf.Clamp(new_Local_Speed, 50f, 190f);
+			lfBrakeMag = 1.25f - new_Local_Speed / 200f;
+			bool bFire = false;
 			switch (nType)
 			{
 				case 2:
@@ -607,7 +604,7 @@ public class RCar2 : MonoBehaviour {
 						// missing, so the next shot tries the other side.
 						if (g_GunShotSide == 0)
 						{
-							if ((bool)((UnityEngine.Object)g_Script_Now_Gun0))
+							if (g_Script_Now_Gun0)
 							{
 								g_Script_Now_Gun0.Fire_Start(0, nPara0, g_nWD_L_Gun);
 								if (g_nGameMode== 15 || g_nGameMode == 20 || g_nGameMode == 25)
@@ -619,7 +616,7 @@ public class RCar2 : MonoBehaviour {
 			}
 			else
 			{
-							if ((bool)((UnityEngine.Object)g_Script_Now_Gun1))
+							if (g_Script_Now_Gun1)
 							{
 								g_Script_Now_Gun1.Fire_Start(1, nPara0, g_nWD_L_Gun);
 								if (g_nGameMode== 15 || g_nGameMode == 20 || g_nGameMode == 25)
@@ -633,25 +630,25 @@ public class RCar2 : MonoBehaviour {
 					break;
 				case 3:
 					{
-						flag = false;
+						bFire = false;
 						// Air and zeus missiles also need the launcher to allow them, as read from
 						// weapon data in Update_Inside_Property.
 						if ((int)g_nItem_Missile > 0 && nPara1 == 0 && nPara0 == 0)
 						{
 							g_nItem_Missile--;
-							flag = true;
+							bFire = true;
 						}
 						else if ((int)g_nItem_Missile_AIR > 0 && nPara1 == 0 && nPara0 == 1 && g_b_Missile_Air_Allow)
 						{
 							g_nItem_Missile_AIR--;
-							flag = true;
+							bFire = true;
 						}
 						else if ((int)g_nItem_Missile_ZEUS > 0 && nPara1 == 0 && nPara0 == 2 && g_b_Missile_Zeus_Allow)
 						{
 							g_nItem_Missile_ZEUS--;
-							flag = true;
+							bFire = true;
 						}
-						if (flag && (bool)((UnityEngine.Object)g_Script_Now_Missile))
+						if (bFire && g_Script_Now_Missile)
 						{
 							g_Script_Now_Missile.Fire_Start(g_nWD_L_Launcher, nPara0);
 							if (g_nGameMode== 15 || g_nGameMode == 20 || g_nGameMode == 25)
@@ -662,10 +659,10 @@ public class RCar2 : MonoBehaviour {
 						break;
 					}
 				case 4:
-					if ((int)g_nItem_Mine > 0 && (bool)((UnityEngine.Object)g_Script_Now_Mine))
+					if ((int)g_nItem_Mine > 0 && g_Script_Now_Mine)
 					{
 						g_nItem_Mine--;
-						if ((bool)((UnityEngine.Object)g_Script_Now_Mine))
+						if (g_Script_Now_Mine)
 						{
 							g_Script_Now_Mine.Fire_Start();
 							if (g_nGameMode == 15 || g_nGameMode == 20 || g_nGameMode == 25)
@@ -753,70 +750,64 @@ public class RCar2 : MonoBehaviour {
 		/// </summary>
 		public void Update_Inside_Property()
 		{
-			if (!(bool)((UnityEngine.Object)g_CarCtrl))
+			if (!g_CarCtrl)
 			{
-				g_CarCtrl = ((Component)this).GetComponent<RCCCarControllerV2>();
+				g_CarCtrl = GetComponent<RCCCarControllerV2>();
 			}
-			Component[] componentsInChildren = ((Component)this).GetComponentsInChildren<Shoot_Missile>();
-			Component[] array = componentsInChildren;
-			foreach (Shoot_Missile val in array)
+			Component[] spts = GetComponentsInChildren<Shoot_Missile>();
+			foreach (Shoot_Missile spt in spts)
 			{
-				val.BodyShow(g_nWD_L_Launcher, g_nWD_L_Rocket_G, g_nWD_L_Rocket_A, g_nWD_L_Rocket_Z);
-				if (val.g_nModel_ID == g_nWD_L_Launcher)
+				spt.BodyShow(g_nWD_L_Launcher, g_nWD_L_Rocket_G, g_nWD_L_Rocket_A, g_nWD_L_Rocket_Z);
+				if (spt.g_nModel_ID == g_nWD_L_Launcher)
 				{
-					g_Script_Now_Missile = val;
+					g_Script_Now_Missile = spt;
 				}
 			}
-			componentsInChildren = ((Component)this).GetComponentsInChildren<SMis_Disp>();
-			Component[] array2 = componentsInChildren;
-			foreach (SMis_Disp val2 in array2)
+			spts = GetComponentsInChildren<SMis_Disp>();
+			foreach (SMis_Disp spt in spts)
 			{
-				val2.BodyShow(g_nWD_L_Launcher);
+				spt.BodyShow(g_nWD_L_Launcher);
 			}
-			componentsInChildren = ((Component)this).GetComponentsInChildren<Shoot_Gun>();
-			Component[] array3 = componentsInChildren;
-			foreach (Shoot_Gun val3 in array3)
+			spts = GetComponentsInChildren<Shoot_Gun>();
+			foreach (Shoot_Gun spt in spts)
 			{
-				val3.BodyShow(g_nWD_L_Gun);
-				if (val3.g_nModel_ID == g_nWD_L_Gun && val3.g_nGunPosSide == 0)
+				spt.BodyShow(g_nWD_L_Gun);
+				if (spt.g_nModel_ID == g_nWD_L_Gun && spt.g_nGunPosSide == 0)
 				{
-					g_Script_Now_Gun0 = val3;
+					g_Script_Now_Gun0 = spt;
 				}
-				if (val3.g_nModel_ID == g_nWD_L_Gun && val3.g_nGunPosSide == 1)
+				if (spt.g_nModel_ID == g_nWD_L_Gun && spt.g_nGunPosSide == 1)
 				{
-					g_Script_Now_Gun1 = val3;
+					g_Script_Now_Gun1 = spt;
 				}
 			}
-			componentsInChildren = ((Component)this).GetComponentsInChildren<SGun_Disp>();
-			Component[] array4 = componentsInChildren;
-			foreach (SGun_Disp val4 in array4)
+			spts = GetComponentsInChildren<SGun_Disp>();
+			foreach (SGun_Disp spt in spts)
 			{
-				val4.BodyShow(g_nWD_L_Gun);
+				spt.BodyShow(g_nWD_L_Gun);
 			}
-			componentsInChildren = ((Component)this).GetComponentsInChildren<Shoot_Mine>();
-			Component[] array5 = componentsInChildren;
-			foreach (Shoot_Mine val5 in array5)
+			spts = GetComponentsInChildren<Shoot_Mine>();
+			foreach (Shoot_Mine spt in spts)
 			{
-				val5.BodyShow(g_nWD_L_Mine);
-				g_Script_Now_Mine = val5;
+				spt.BodyShow(g_nWD_L_Mine);
+				g_Script_Now_Mine = spt;
 			}
-			componentsInChildren = ((Component)this).GetComponentsInChildren<BodyClr>();
-			Component[] array6 = componentsInChildren;
-			foreach (BodyClr val6 in array6)
+			spts = GetComponentsInChildren<BodyClr>();
+			foreach (BodyClr spt in spts)
 			{
-				val6.ChangeClr(g_n_CS0_Color);
+				spt.ChangeClr(g_n_CS0_Color);
 			}
-			string text = string.Empty;
+			string str_Value = string.Empty;
 			for (int n = 0; n < XML_DB.g_lis_cardetail.Count; n++)
 			{
 				if ((int)XML_DB.g_lis_cardetail[n].nT == 1 && (int)XML_DB.g_lis_cardetail[n].nLv == g_n_CS1_Engine)
 				{
-					text = (string)XML_DB.g_lis_cardetail[n].strContent;
+					str_Value = (string)XML_DB.g_lis_cardetail[n].strContent;
 					// The detail text is underscore-separated and only the first field is used. A
 					// line that is not a number makes float.Parse throw.
-					string[] array7 = text.Split(new char[1] { '_' });
-					float num = float.Parse(array7[0]);
-					g_CarCtrl.maxspeed = num;
+					string[] str_ele = str_Value.Split('_');
+					float lfMaxSpeed = float.Parse(str_ele[0]);
+					g_CarCtrl.maxspeed = lfMaxSpeed;
 					print("maxspeed " + g_CarCtrl.maxspeed);
 				}
 			}
@@ -824,10 +815,10 @@ public class RCar2 : MonoBehaviour {
 			{
 				if ((int)XML_DB.g_lis_cardetail[n].nT == 2 && (int)XML_DB.g_lis_cardetail[n].nLv == g_n_CS2_Turbo)
 				{
-					text = (string)XML_DB.g_lis_cardetail[n].strContent;
-					string[] array8 = text.Split(new char[1] { '_' });
+					str_Value = (string)XML_DB.g_lis_cardetail[n].strContent;
+					string[] str_ele = str_Value.Split('_');
 					// A turbo field of "30" gives (30 + 100) / 100 = 1.3 times boost.
-					g_turbo_f_boost = (float.Parse(array8[0]) + 100f) / 100f;
+					g_turbo_f_boost = (float.Parse(str_ele[0]) + 100f) / 100f;
 					g_turbo_f_lastingTime = 5f;
 				}
 			}
@@ -835,9 +826,9 @@ public class RCar2 : MonoBehaviour {
 			{
 				if ((int)XML_DB.g_lis_cardetail[n].nT == 3 && (int)XML_DB.g_lis_cardetail[n].nLv == g_n_CS3_Gear)
 				{
-					text = (string)XML_DB.g_lis_cardetail[n].strContent;
-					string[] array9 = text.Split(new char[1] { '_' });
-					g_CarCtrl.engineTorque = float.Parse(array9[0]) * 100f;
+					str_Value = (string)XML_DB.g_lis_cardetail[n].strContent;
+					string[] str_ele = str_Value.Split('_');
+					g_CarCtrl.engineTorque = float.Parse(str_ele[0]) * 100f;
 					print("engine torgue " + g_CarCtrl.engineTorque);
 				}
 			}
@@ -847,33 +838,33 @@ public class RCar2 : MonoBehaviour {
 			{
 				if ((int)XML_DB.g_lis_cardetail[n].nT == 4 && (int)XML_DB.g_lis_cardetail[n].nLv == g_n_CS4_Wheel)
 				{
-					text = (string)XML_DB.g_lis_cardetail[n].strContent;
-					string[] array10 = text.Split(new char[1] { '_' });
-					fWheel = float.Parse(array10[0]);
+					str_Value = (string)XML_DB.g_lis_cardetail[n].strContent;
+					string[] str_ele = str_Value.Split('_');
+					fWheel = float.Parse(str_ele[0]);
 				}
 			}
 			for (int n = 0; n < XML_DB.g_lis_cardetail.Count; n++)
 			{
 				if ((int)XML_DB.g_lis_cardetail[n].nT == 6 && (int)XML_DB.g_lis_cardetail[n].nLv == g_n_CS6_susp)
 				{
-					text = (string)XML_DB.g_lis_cardetail[n].strContent;
-					string[] array11 = text.Split(new char[1] { '_' });
-					fSusp = float.Parse(array11[0]);
+					str_Value = (string)XML_DB.g_lis_cardetail[n].strContent;
+					string[] str_ele = str_Value.Split('_');
+					fSusp = float.Parse(str_ele[0]);
 				}
 			}
-			text = XML_DB.Get_WeaponDetail_Content(0, 0, g_nWD_L_Launcher);
-			string[] array12 = text.Split(new char[1] { '_' });
+			str_Value = XML_DB.Get_WeaponDetail_Content(0, 0, g_nWD_L_Launcher);
+			string[] str_wds = str_Value.Split('_');
 			// Launcher data needs at least 4 fields. Fields 1 and 2 being "1" unlock air and zeus
 			// missiles. Shorter data leaves both locked.
-			if (array12.Length >= 4)
+			if (str_wds.Length >= 4)
 			{
-				string text6 = array12[1];
-				if (text6 == "1")
+				string str_Ver = str_wds[1];
+				if (str_Ver == "1")
 				{
 					g_b_Missile_Air_Allow = true;
 				}
-				text6 = array12[2];
-				if (text6 == "1")
+				str_Ver = str_wds[2];
+				if (str_Ver == "1")
 				{
 					g_b_Missile_Zeus_Allow = true;
 				}
@@ -884,7 +875,7 @@ public class RCar2 : MonoBehaviour {
 			{
 				if (!g_bPlayerControl)
 				{
-					((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+					GetComponent<Rigidbody>().isKinematic = true;
 				}
 			}
 		}
@@ -906,51 +897,50 @@ public class RCar2 : MonoBehaviour {
 			{
 				return;
 			}
-			bool flag = false;
+			bool bIn = false;
 			if (collision.contacts.Length > 0)
 			{
-				Vector3 normalized = collision.contacts[0].point - ((Component)this).transform.position;
-				normalized.y = 0f;
-				float num = Vector3.Angle(((Component)this).transform.forward, normalized);
-				flag = num < 90f;
+				Vector3 targetDir = collision.contacts[0].point - transform.position;
+				targetDir.y = 0f;
+				float angle = Vector3.Angle(transform.forward, targetDir);
+				bIn = angle < 90f;
 			}
 			ContactPoint[] contacts = collision.contacts;
-			ContactPoint[] array = contacts;
-			foreach (ContactPoint val in array)
+			foreach (ContactPoint contact in contacts)
 			{
-				Debug.DrawRay(val.point, val.normal, Color.white);
+				Debug.DrawRay(contact.point, contact.normal, Color.white);
 			}
-			if (((UnityEngine.Object)collision.gameObject).name.Contains("Bullet"))
+			if (collision.gameObject.name.Contains("Bullet"))
 			{
 				// An active shield ignores bullet and missile hits completely.
 				if (g_n_ShieldUPStage != 0)
 				{
 					return;
 				}
-				bullet component = collision.gameObject.GetComponent<bullet>();
-				float num2 = 0f;
-				if ((bool)((UnityEngine.Object)component))
+				bullet bullet = collision.gameObject.GetComponent<bullet>();
+				float rndAngle = 0f;
+				if (bullet)
 				{
 					// A bullet knocks the heading by a random amount up to ± its power in degrees.
-					num2 = UnityEngine.Random.Range(-component.g_nDestoryPower, component.g_nDestoryPower);
+					rndAngle = UnityEngine.Random.Range(-bullet.g_nDestoryPower, bullet.g_nDestoryPower);
 				}
-				Vector3 eulerAngles = ((Component)this).transform.eulerAngles;
-				eulerAngles.y += num2;
-				((Component)this).transform.rotation = Quaternion.Euler(eulerAngles);
+				Vector3 vCarAngle = transform.eulerAngles;
+				vCarAngle.y += rndAngle;
+				transform.rotation = Quaternion.Euler(vCarAngle);
 				g_CarCtrl.motorInput = -0.5f;
-			g_n_Hit_Brake_Count = component.g_nDestoryPower;
+			g_n_Hit_Brake_Count = bullet.g_nDestoryPower;
 			 g_n_Non_Accel_Count = 0;
 				g_n_Non_Accel_Level = 10;
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
-					((Component)this).transform.position = g_Net_v3_Pos;
+					transform.position = g_Net_v3_Pos;
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("Tree"))
+			else if (collision.gameObject.name.Contains("Tree"))
 			{
 				// Only a head-on hit while accelerating starts tree recovery. Being pushed into a
 				// tree from the side does not.
-				if (flag && g_CarCtrl.motorInput > 0f)
+				if (bIn && g_CarCtrl.motorInput > 0f)
 				{
 					g_b_HitTree = true;
 				}
@@ -967,9 +957,9 @@ public class RCar2 : MonoBehaviour {
 					}
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("Pillar"))
+			else if (collision.gameObject.name.Contains("Pillar"))
 			{
-				if (flag && g_CarCtrl.motorInput > 0f)
+				if (bIn && g_CarCtrl.motorInput > 0f)
 				{
 					g_b_HitTree = true;
 				}
@@ -985,41 +975,41 @@ public class RCar2 : MonoBehaviour {
 					}
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("Missile"))
+			else if (collision.gameObject.name.Contains("Missile"))
 			{
 				if (g_n_ShieldUPStage != 0)
 				{
 					return;
 				}
-				Missile component2 = collision.gameObject.GetComponent<Missile>();
-				float num3 = 0f;
-				if ((bool)((UnityEngine.Object)component2))
+				Missile missile = collision.gameObject.GetComponent<Missile>();
+				float lfForceAmount = 0f;
+				if (missile)
 				{
 					// Missile damage is power minus current armor points, none where that is
 					// negative. The difference also scales the upward knock, 1000 per point.
-					num3 = (float)component2.g_nDestoryPower - (float)g_nArmorDefend;
+					lfForceAmount = (float)missile.g_nDestoryPower - (float)g_nArmorDefend;
 				}
 			g_n_Non_Accel_Count = 0;
 				g_n_Non_Accel_Level = 60;
-				Vector3 vector = default(Vector3);
-				vector.x = UnityEngine.Random.Range(-0.5f, 0.5f);
-				vector.y = 0f;
-				vector.z = UnityEngine.Random.Range(-0.5f, 0.5f);
-				Vector3 vector2 = Vector3.up * num3 * 1000f;
-				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, ((Component)this).transform.position + vector);
+				Vector3 Par_spawnPosition = default(Vector3);
+				Par_spawnPosition.x = UnityEngine.Random.Range(-0.5f, 0.5f);
+				Par_spawnPosition.y = 0f;
+				Par_spawnPosition.z = UnityEngine.Random.Range(-0.5f, 0.5f);
+				Vector3 liftForce = Vector3.up * lfForceAmount * 1000f;
+				GetComponent<Rigidbody>().AddForceAtPosition(liftForce, transform.position + Par_spawnPosition);
 				Rand_LineID();
-				Quaternion quaternion = Quaternion.FromToRotation(Vector3.up, Vector3.zero);
-				Vector3 position = ((Component)this).transform.position;
-				GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object)Effect_Smoke_Small, position, quaternion) as GameObject;
-				followObj component3 = gameObject.GetComponent<followObj>();
-				component3.follow_GObj = ((Component)this).gameObject;
+				Quaternion spawnRotation = Quaternion.FromToRotation(Vector3.up, Vector3.zero);
+				Vector3 spawnPosition = transform.position;
+				GameObject gobj_tmp = Instantiate(Effect_Smoke_Small, spawnPosition, spawnRotation) as GameObject;
+				followObj spt = gobj_tmp.GetComponent<followObj>();
+				spt.follow_GObj = gameObject;
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
-					((Component)this).transform.position = g_Net_v3_Pos;
+					transform.position = g_Net_v3_Pos;
 				}
 				if (g_nGameMode == 2)
 				{
-					g_nArmorDefend -= Mathf.Max((int)num3, 0);
+					g_nArmorDefend -= Mathf.Max((int)lfForceAmount, 0);
 					if (g_nArmorDefend <= 0)
 					{
 						g_nArmorDefend = 0;
@@ -1028,21 +1018,21 @@ public class RCar2 : MonoBehaviour {
 					}
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("Car"))
+			else if (collision.gameObject.name.Contains("Car"))
 			{
 				ContactPoint contactPoint = collision.contacts[0];
 				Quaternion rotation = Quaternion.FromToRotation(Vector3.up, contactPoint.normal);
 				Vector3 point = contactPoint.point;
-				GameObject gameObject2 = UnityEngine.Object.Instantiate((UnityEngine.Object)Effect_Spark, point, rotation) as GameObject;
-				Vector3 normalized = collision.gameObject.transform.position - ((Component)this).transform.position;
-				float num4 = Vector3.Angle(((Component)this).transform.forward, normalized);
+				GameObject tmp_GObj = Instantiate(Effect_Spark, point, rotation) as GameObject;
+				Vector3 targetDir = collision.gameObject.transform.position - transform.position;
+				float angle = Vector3.Angle(transform.forward, targetDir);
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
-					((Component)this).transform.position = g_Net_v3_Pos;
+					transform.position = g_Net_v3_Pos;
 				}
 				Rand_LineID();
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("SIDE_OUT"))
+			else if (collision.gameObject.name.Contains("SIDE_OUT"))
 			{
 				if (g_nGameMode == 2)
 				{
@@ -1054,7 +1044,7 @@ public class RCar2 : MonoBehaviour {
 						g_bRun = false;
 					}
 				}
-				if (flag)
+				if (bIn)
 				{
 					g_n_HitSide = 1;
 				}
@@ -1066,31 +1056,31 @@ public class RCar2 : MonoBehaviour {
 				ContactPoint contactPoint = collision.contacts[0];
 				Quaternion rotation = Quaternion.FromToRotation(Vector3.up, contactPoint.normal);
 				Vector3 point = contactPoint.point;
-				GameObject gameObject3 = UnityEngine.Object.Instantiate((UnityEngine.Object)Effect_Spark, point, rotation) as GameObject;
+				GameObject tmp_GObj = Instantiate(Effect_Spark, point, rotation) as GameObject;
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
-					((Component)this).transform.position = g_Net_v3_Pos;
+					transform.position = g_Net_v3_Pos;
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("Mine"))
+			else if (collision.gameObject.name.Contains("Mine"))
 			{
-				Mine component4 = collision.gameObject.GetComponent<Mine>();
-				float num5 = (float)component4.g_nDestoryPower - (float)g_nArmorDefend;
+				Mine mine = collision.gameObject.GetComponent<Mine>();
+				float lfForceAmount = (float)mine.g_nDestoryPower - (float)g_nArmorDefend;
 		 g_n_Hit_Brake_Count = 3;
 			 g_n_Non_Accel_Count = 0;
 				g_n_Non_Accel_Level = 120;
-				Vector3 vector = default(Vector3);
-				vector.x = UnityEngine.Random.Range(-0.5f, 0.5f);
-				vector.y = 0f;
-				vector.z = UnityEngine.Random.Range(-0.5f, 0.5f);
-				Vector3 vector2 = Vector3.up * num5 * 1000f;
-				((Component)this).GetComponent<Rigidbody>().AddForceAtPosition(vector2, ((Component)this).transform.position + vector);
+				Vector3 Par_spawnPosition = default(Vector3);
+				Par_spawnPosition.x = UnityEngine.Random.Range(-0.5f, 0.5f);
+				Par_spawnPosition.y = 0f;
+				Par_spawnPosition.z = UnityEngine.Random.Range(-0.5f, 0.5f);
+				Vector3 liftForce = Vector3.up * lfForceAmount * 1000f;
+				GetComponent<Rigidbody>().AddForceAtPosition(liftForce, transform.position + Par_spawnPosition);
 				if (!g_bPlayerControl && g_nGameMode == 10)
 				{
-					((Component)this).transform.position = g_Net_v3_Pos;
+					transform.position = g_Net_v3_Pos;
 				}
 			}
-			else if (((UnityEngine.Object)collision.gameObject).name.Contains("traps"))
+			else if (collision.gameObject.name.Contains("traps"))
 			{
 		g_n_Hit_Brake_Count = 10;
 			 g_n_Non_Accel_Count = 0;
@@ -1136,20 +1126,20 @@ public class RCar2 : MonoBehaviour {
 		/// </summary>
 		private void Set_Init_Target_Dir()
 		{
-			int num;
+			int nTargetWP;
 			if (g_bClockWise)
 			{
-				num = 1;
+				nTargetWP = 1;
 			}
 			else
 			{
-				num = gDat_Battle.lis_WayPoint.Count - 1;
+				nTargetWP = gDat_Battle.lis_WayPoint.Count - 1;
 			}
 			// The first target runs from waypoint 0 toward 1 when clockwise, or toward the last
 			// waypoint otherwise. The list must hold at least two waypoints.
 			g_v3Pos_Next = gDat_Battle.lis_WayPoint[0].v3Centre;
-			g_v3Pos_Next2 = gDat_Battle.lis_WayPoint[num].v3Centre;
-			g_v3_Target_Dir = gDat_Battle.lis_WayPoint[num].v3Centre - gDat_Battle.lis_WayPoint[0].v3Centre;
+			g_v3Pos_Next2 = gDat_Battle.lis_WayPoint[nTargetWP].v3Centre;
+			g_v3_Target_Dir = gDat_Battle.lis_WayPoint[nTargetWP].v3Centre - gDat_Battle.lis_WayPoint[0].v3Centre;
 			g_v3_Target_Dir.y = 0f;
 		}
 		/// <summary>
@@ -1158,17 +1148,17 @@ public class RCar2 : MonoBehaviour {
 		/// </summary>
 		private void Anti_Back_Running()
 		{
-			Vector3 forward = ((Component)this).transform.forward;
-			forward.y = 0f;
-			Vector3 right = ((Component)this).transform.right;
-			right.y = 0f;
-			float num = Vector3.Angle(forward, g_v3_Target_Dir);
-			float num2 = Vector3.Angle(right, g_v3_Target_Dir);
-			if (num < 60f)
+			Vector3 myFwd = transform.forward;
+			myFwd.y = 0f;
+			Vector3 myRig = transform.right;
+			myRig.y = 0f;
+			float angle_Roll = Vector3.Angle(myFwd, g_v3_Target_Dir);
+			float angle_Rig = Vector3.Angle(myRig, g_v3_Target_Dir);
+			if (angle_Roll < 60f)
 			{
 				g_f_FacingBackTime = 0f;
 			}
-			if (num >= 100f)
+			if (angle_Roll >= 100f)
 		{
 				g_f_FacingBackTime += Time.deltaTime;
 				if (g_f_FacingBackTime > 5f)
@@ -1176,42 +1166,42 @@ public class RCar2 : MonoBehaviour {
 					RePos(true);
 					g_f_FacingBackTime = 0f;
 				}
-				float num3 = ((Component)this).GetComponent<Rigidbody>().velocity.magnitude * 3f;
-				if (num3 > 80f && g_f_FacingBackTime > 10f)
+				float spd = GetComponent<Rigidbody>().velocity.magnitude * 3f;
+				if (spd > 80f && g_f_FacingBackTime > 10f)
 				{
-					((Component)this).transform.LookAt(g_v3Pos_Next);
+					transform.LookAt(g_v3Pos_Next);
 				}
 			}
 		}
 		int g_n_PrevReachID = -1;
 		private void OnTriggerEnter(Collider other)
 		{
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
-			int num4 = 0;
-			if (((UnityEngine.Object)((Component)other).gameObject).name.Contains("SB_"))
+			int wp_ID = 0;
+			int wp_ID_Prev = 0;
+			int wp_ID_Next = 0;
+			int wp_ID_Next2 = 0;
+			if (other.gameObject.name.Contains("SB_"))
 			{
-				string[] array = ((UnityEngine.Object)((Component)other).gameObject).name.Split(new char[1] { '_' });
-				num = int.Parse(array[1]);
-				num2 = num;
+				string[] words = other.gameObject.name.Split('_');
+				wp_ID = int.Parse(words[1]);
+				wp_ID_Prev = wp_ID;
 				// The first touch of sensor 0 starts distance counting, and sensor 68 marks half a
 				// lap. Both are needed before a lap can count.
-				if (!g_b_ZeroWPTouch && num2 == 0)
+				if (!g_b_ZeroWPTouch && wp_ID_Prev == 0)
 				{
 					g_b_Start_Distance_Count = true;
 					g_b_ZeroWPTouch = true;
 				}
-				if (!g_b_HalfWPTouch && num == 68)
+				if (!g_b_HalfWPTouch && wp_ID == 68)
 				{
 					g_b_HalfWPTouch = true;
 				}
 			}
-			else if (((UnityEngine.Object)((Component)other).gameObject).name.Contains("Sensor_Acc"))
+			else if (other.gameObject.name.Contains("Sensor_Acc"))
 			{
 				mv_Speed_Up();
 			}
-			if (!((UnityEngine.Object)((Component)other).gameObject).name.Contains("SB_") || !g_b_ZeroWPTouch || g_b_BackFacing)
+			if (!other.gameObject.name.Contains("SB_") || !g_b_ZeroWPTouch || g_b_BackFacing)
 			{
 				return;
 			}
@@ -1232,44 +1222,44 @@ public class RCar2 : MonoBehaviour {
 					g_CarCtrl.maxspeed = 100f;
 				}
 			}
-			g_Race_nLastSetBlock = num;
+			g_Race_nLastSetBlock = wp_ID;
 			if (g_bPlayerControl)
 			{
-				CreateTraps.g_n_Player_Rech_Block = num;
+				CreateTraps.g_n_Player_Rech_Block = wp_ID;
 			}
-			if (num < gDat_Battle.lis_WayPoint.Count && num >= 0)
+			if (wp_ID < gDat_Battle.lis_WayPoint.Count && wp_ID >= 0)
 		{
-				g_v3Pos_Curr = gDat_Battle.lis_WayPoint[num].v3Centre;
+				g_v3Pos_Curr = gDat_Battle.lis_WayPoint[wp_ID].v3Centre;
 			}
 			// Clockwise runs go up the waypoint list and the other direction goes down. Whichever
 			// end is crossed arms the lap flag for the next sensor.
 			if (g_bClockWise)
 			{
-				num++;
+				wp_ID++;
 			}
 			else
 			{
-				num--;
-				if (g_nRunStage == 1 && num == 0 && g_b_ZeroWPTouch && g_b_HalfWPTouch)
+				wp_ID--;
+				if (g_nRunStage == 1 && wp_ID == 0 && g_b_ZeroWPTouch && g_b_HalfWPTouch)
 				{
 					g_bNextRoadSet_CircleUp = true;
 				}
 			}
-			if (num < gDat_Battle.lis_WayPoint.Count && num >= 0)
+			if (wp_ID < gDat_Battle.lis_WayPoint.Count && wp_ID >= 0)
 			{
-				g_v3Pos_Next = gDat_Battle.lis_WayPoint[num].v3Centre;
+				g_v3Pos_Next = gDat_Battle.lis_WayPoint[wp_ID].v3Centre;
 			}
 			else
 			{
-				if (num > 0)
+				if (wp_ID > 0)
 				{
-					num = 0;
+					wp_ID = 0;
 				}
 				else
 				{
-					num = gDat_Battle.lis_WayPoint.Count - 1;
+					wp_ID = gDat_Battle.lis_WayPoint.Count - 1;
 				}
-				g_v3Pos_Next = gDat_Battle.lis_WayPoint[num].v3Centre;
+				g_v3Pos_Next = gDat_Battle.lis_WayPoint[wp_ID].v3Centre;
 				if (g_nRunStage == 1 && g_bClockWise && g_b_ZeroWPTouch && g_b_HalfWPTouch)
 				{
 					g_bNextRoadSet_CircleUp = true;
@@ -1277,36 +1267,36 @@ public class RCar2 : MonoBehaviour {
 			}
 			// The target speed comes from the next waypoint's P0 and uses the same velocity×3
 			// scale that the steering code compares against.
-			g_fTargetSpeed = gDat_Battle.lis_WayPoint[num].P0;
-			num3 = num;
-			int num5 = 0;
+			g_fTargetSpeed = gDat_Battle.lis_WayPoint[wp_ID].P0;
+			wp_ID_Next = wp_ID;
+			int nNextWPID = 0;
 			if (g_bClockWise)
 			{
-				num5 = num + 1;
+				nNextWPID = wp_ID + 1;
 			}
 			else
 			{
-				num5 = num - 1;
+				nNextWPID = wp_ID - 1;
 			}
 			// Wraps the waypoint after next into 0..Count-1. For example, Count 100 and index 100
 			// gives 0, and -1 gives 99.
-			if (num5 > gDat_Battle.lis_WayPoint.Count - 1)
+			if (nNextWPID > gDat_Battle.lis_WayPoint.Count - 1)
 		{
-				num5 -= gDat_Battle.lis_WayPoint.Count;
+				nNextWPID -= gDat_Battle.lis_WayPoint.Count;
 			}
-			if (num5 < 0)
+			if (nNextWPID < 0)
 			{
-				num5 += gDat_Battle.lis_WayPoint.Count;
+				nNextWPID += gDat_Battle.lis_WayPoint.Count;
 			}
-			if (num5 < gDat_Battle.lis_WayPoint.Count && num5 >= 0)
+			if (nNextWPID < gDat_Battle.lis_WayPoint.Count && nNextWPID >= 0)
 			{
-				g_v3Pos_Next2 = gDat_Battle.lis_WayPoint[num5].v3Centre;
+				g_v3Pos_Next2 = gDat_Battle.lis_WayPoint[nNextWPID].v3Centre;
 			}
 			else
 			{
 				g_v3Pos_Next2 = gDat_Battle.lis_WayPoint[0].v3Centre;
 			}
-			num4 = num5;
+			wp_ID_Next2 = nNextWPID;
 			g_v3_Target_Dir = g_v3Pos_Next - g_v3Pos_Curr;
 			g_v3_Target_Dir.y = 0f;
 			// Each sensor passed adds the straight-line length of the leg just driven and keeps
@@ -1314,11 +1304,11 @@ public class RCar2 : MonoBehaviour {
 			// to 0. Total progress is g_Race_fAccDistance plus g_Race_fRunLength.
 			if (g_b_Start_Distance_Count)
 			{
-				Vector3 vector2 = g_v3Pos_Next - g_v3Pos_Curr;
-				vector2.y = 0f;
+				Vector3 dis_v3 = g_v3Pos_Next - g_v3Pos_Curr;
+				dis_v3.y = 0f;
 				g_Race_fRunLength = 0f;
 				g_Race_fAccDistance += g_Race_fLegLength;
-				g_Race_fLegLength = Vector3.Magnitude(vector2);
+				g_Race_fLegLength = Vector3.Magnitude(dis_v3);
 			}
 		}
 		private void Rand_LineID()
@@ -1331,7 +1321,7 @@ public class RCar2 : MonoBehaviour {
 		{
 			g_f_ShieldUpTime = 3f;
 			g_n_ShieldUPStage = 1;
-			((Component)g_scp_ShieldUP).GetComponent<Renderer>().enabled = true;
+			g_scp_ShieldUP.GetComponent<Renderer>().enabled = true;
 		}
 		private void ShieldUp_Update()
 		{
@@ -1339,7 +1329,7 @@ public class RCar2 : MonoBehaviour {
 			if (g_f_ShieldUpTime < 0f && g_n_ShieldUPStage == 1)
 			{
 				g_n_ShieldUPStage = 0;
-			 ((Component)g_scp_ShieldUP).GetComponent<Renderer>().enabled = false;
+			 g_scp_ShieldUP.GetComponent<Renderer>().enabled = false;
 			}
 			// In the last 0.5 seconds of the shield it blinks by flipping every frame.
 			if (!(g_f_ShieldUpTime <= 0f || !(g_f_ShieldUpTime < 0.5f)))
@@ -1347,11 +1337,11 @@ public class RCar2 : MonoBehaviour {
 				g_n_ShieldUP_BlinkCount++;
 				if (g_n_ShieldUP_BlinkCount % 2 == 0)
 				{
-					((Component)g_scp_ShieldUP).GetComponent<Renderer>().enabled = false;
+					g_scp_ShieldUP.GetComponent<Renderer>().enabled = false;
 			}
 			else
 			{
-					((Component)g_scp_ShieldUP).GetComponent<Renderer>().enabled = true;
+					g_scp_ShieldUP.GetComponent<Renderer>().enabled = true;
 				}
 			}
 		}
@@ -1382,19 +1372,19 @@ public class RCar2 : MonoBehaviour {
 			{
 				return;
 			}
-			int num = 0;
+			int nWPN = 0;
 			if (gDat_Battle.g_s_nSceneID < 16)
 			{
-				num = UnityEngine.Random.Range(0, 40 * XML_DB.g_lis_Scene.Count - gDat_Battle.g_s_nSceneID * 40);
+				nWPN = UnityEngine.Random.Range(0, 40 * XML_DB.g_lis_Scene.Count - gDat_Battle.g_s_nSceneID * 40);
 			}
 			else
 			{
-				num = UnityEngine.Random.Range(0, 40 * XML_DB.g_lis_Scene.Count - gDat_Battle.g_s_nSceneID * 40);
+				nWPN = UnityEngine.Random.Range(0, 40 * XML_DB.g_lis_Scene.Count - gDat_Battle.g_s_nSceneID * 40);
 			}
 			// Only this roll decides the weapon, so the two scene-based rolls above have no
 			// effect.
-			num = UnityEngine.Random.Range(0, 40);
-			switch (num)
+			nWPN = UnityEngine.Random.Range(0, 40);
+			switch (nWPN)
 			{
 				case 0:
 				case 1:
@@ -1440,22 +1430,22 @@ public class RCar2 : MonoBehaviour {
 			{
 				return;
 			}
-			Vector3 vector = Camera.main.WorldToScreenPoint(((Component)this).transform.position + Vector3.up * 3f);
-			if (vector.x < 0f || vector.x > (float)Screen.width || vector.y < 0f || vector.y > (float)Screen.height)
+			Vector3 wpos = Camera.main.WorldToScreenPoint(transform.position + Vector3.up * 3f);
+			if (wpos.x < 0f || wpos.x > Screen.width || wpos.y < 0f || wpos.y > Screen.height)
 			{
 				return;
 			}
-			Vector3 normalized = ((Component)this).transform.position - ((Component)Camera.main).transform.position;
-			normalized.y = 0f;
-			Vector3 forward = ((Component)Camera.main).transform.forward;
-			forward.y = 0f;
-			if (Vector3.Angle(forward, normalized) <= 80f)
+			Vector3 v3_PlayerDir = transform.position - Camera.main.transform.position;
+			v3_PlayerDir.y = 0f;
+			Vector3 v3_CamDir = Camera.main.transform.forward;
+			v3_CamDir.y = 0f;
+			if (Vector3.Angle(v3_CamDir, v3_PlayerDir) <= 80f)
 			{
 				GUIStyle gUIStyle = new GUIStyle();
 				gUIStyle.fontSize = 20 * Screen.height / 720;
 				gUIStyle.alignment = TextAnchor.UpperCenter;
 				gUIStyle.normal.textColor = Color.white;
-				GUI.Label(new Rect(vector.x - 200f, (float)Screen.height - vector.y, 400f, 100f), g_str_DriverName, gUIStyle);
+				GUI.Label(new Rect(wpos.x - 200f, Screen.height - wpos.y, 400f, 100f), g_str_DriverName, gUIStyle);
 			}
 		}
 		public bool g_bRun = true;
