@@ -169,53 +169,53 @@ public partial class iGUICode_World : MonoBehaviour
         int findseq = 0;
         if (g_n_WeaponDeal_Sel_One == 0)
         {
-            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Launcher = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Launcher;
-            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Launcher;
+            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Launcher = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Launcher;
+            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Launcher;
         }
         else if (g_n_WeaponDeal_Sel_One == 1)
         {
             switch (g_n_WeaponDeal_Sel_Two)
             {
                 case 0:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_SRKM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_SRKM_Ground;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_SRKM_Ground;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_SRKM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_SRKM_Ground;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_SRKM_Ground;
                     break;
 
                 case 1:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_SRKM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_SRKM_Sky;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_SRKM_Sky;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_SRKM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_SRKM_Sky;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_SRKM_Sky;
                     break;
 
                 case 2:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_LRKM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_LRKM_Ground;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_LRKM_Ground;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_LRKM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_LRKM_Ground;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_LRKM_Ground;
                     break;
 
                 case 3:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_LRKM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_LRKM_Sky;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_LRKM_Sky;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_LRKM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_LRKM_Sky;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_LRKM_Sky;
                     break;
 
                 case 4:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_AntiM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_AntiM_Ground;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_AntiM_Ground;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_AntiM_Ground = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_AntiM_Ground;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_AntiM_Ground;
                     break;
 
                 case 5:
-                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_AntiM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Rocket_AntiM_Sky;
-                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Rocket_AntiM_Sky;
+                    XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_AntiM_Sky = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Rocket_AntiM_Sky;
+                    findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Rocket_AntiM_Sky;
                     break;
             }
         }
         else if (g_n_WeaponDeal_Sel_One == 2)
         {
-            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Gun = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Gun;
-            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Gun;
+            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Gun = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Gun;
+            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Gun;
         }
         else if (g_n_WeaponDeal_Sel_One == 3)
         {
-            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Mine = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_Sel_Mine;
-            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nWD_L_Mine;
+            XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Mine = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_Sel_Mine;
+            findseq = XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nWD_L_Mine;
         }
         XML_DB.GV_Save();
         this.WeaponDetail_Display(this.g_n_WeaponDeal_Sel_One, this.g_n_WeaponDeal_Sel_Two, findseq);
@@ -266,24 +266,24 @@ public partial class iGUICode_World : MonoBehaviour
     public void intHorizontalSlider2_DragEnd(iGUI.iGUIIntHorizontalSlider caller)
     {
         print("slider2");
-        string tmp = XML_DB.g_lis_BaseValue_S[0x4e].sValue + XML_DB.g_lis_GV_I[0x21].nValue;
+        string tmp = XML_DB.g_lis_BaseValue_S[78].sValue + XML_DB.g_lis_GV_I[33].nValue;
         this.Show_Car(tmp, false);
         this.image142.setEnabled(true);
         this.image287.setEnabled(true);
         this.image143.setEnabled(true);
         this.image288.setEnabled(true);
-        XML_DB.g_lis_GV_I[0x21].nValue = (int) (this.intHorizontalSlider2.value - 1f);
-        if (XML_DB.g_lis_GV_I[0x21].nValue <= 0)
+        XML_DB.g_lis_GV_I[33].nValue = (int) (this.intHorizontalSlider2.value - 1f);
+        if (XML_DB.g_lis_GV_I[33].nValue <= 0)
         {
             this.image142.setEnabled(false);
             this.image287.setEnabled(false);
         }
-        if (XML_DB.g_lis_GV_I[0x21].nValue >= (XML_DB.lis_CarData.Count - 1))
+        if (XML_DB.g_lis_GV_I[33].nValue >= (XML_DB.lis_CarData.Count - 1))
         {
             this.image143.setEnabled(false);
             this.image288.setEnabled(false);
         }
-        string orgname = XML_DB.g_lis_BaseValue_S[0x4e].sValue + XML_DB.g_lis_GV_I[0x21].nValue;
+        string orgname = XML_DB.g_lis_BaseValue_S[78].sValue + XML_DB.g_lis_GV_I[33].nValue;
         this.Show_Car(orgname, true);
         this.sel_car();
         this.Car_Action(XML_DB.g_lis_BaseValue_S[0x4f].sValue, XML_DB.g_lis_BaseValue_S[80].sValue);
@@ -312,7 +312,7 @@ public partial class iGUICode_World : MonoBehaviour
         this.Car_Color_Action(0);
         XML_DB.SndEffect_Play(0);
         this.Change_Car_Skin(nClrID);
-        if (XML_DB.lis_CarData[XML_DB.g_lis_GV_I[0x21].nValue].nColor != nClrID)
+        if (XML_DB.lis_CarData[XML_DB.g_lis_GV_I[33].nValue].nColor != nClrID)
         {
             this.button95.setEnabled(true);
         }
@@ -384,22 +384,22 @@ public partial class iGUICode_World : MonoBehaviour
 
     public void image272_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x10);
+        this.BodyColorImage(16);
     }
 
     public void image273_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x11);
+        this.BodyColorImage(17);
     }
 
     public void image274_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x12);
+        this.BodyColorImage(18);
     }
 
     public void image275_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x13);
+        this.BodyColorImage(19);
     }
 
     public void image276_Click(iGUI.iGUIImage caller)
@@ -409,32 +409,32 @@ public partial class iGUICode_World : MonoBehaviour
 
     public void image277_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x15);
+        this.BodyColorImage(21);
     }
 
     public void image278_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x16);
+        this.BodyColorImage(22);
     }
 
     public void image279_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x17);
+        this.BodyColorImage(23);
     }
 
     public void image280_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x18);
+        this.BodyColorImage(24);
     }
 
     public void image281_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x19);
+        this.BodyColorImage(25);
     }
 
     public void image282_Click(iGUI.iGUIImage caller)
     {
-        this.BodyColorImage(0x1a);
+        this.BodyColorImage(26);
     }
 
     public void button134_ClickUp(iGUI.iGUIButton caller)
@@ -467,7 +467,7 @@ public partial class iGUICode_World : MonoBehaviour
         this.container16.setEnabled(false);
         this.button29.setEnabled(false);
         this.button89.setEnabled(false);
-        if ((ObscuredString)this.g_str_last_page == XML_DB.g_lis_BaseValue_S[0x81].sValue)
+        if ((ObscuredString)this.g_str_last_page == XML_DB.g_lis_BaseValue_S[129].sValue)
         {
             this.container2.setEnabled(true);
         }
@@ -541,9 +541,7 @@ public partial class iGUICode_World : MonoBehaviour
 
     private IEnumerator Cloud_Backup()
     {
-        string strSave = string.Empty;
-        strSave = XML_DB.Data_Int_set_Get();
-        string strDataInfo = strSave;
+        string strDataInfo = XML_DB.Data_Int_set_Get();
         welvitra_fb_work.g_str_User_ID = welvitra_fb_work.Act_Get_ID();
         string hashtext = this.Md5Sum(welvitra_fb_work.g_str_User_ID + strDataInfo + XML_DB.g_lis_BaseValue_S[0xeb].sValue).ToLower();
         WWWForm form = new WWWForm();
@@ -596,13 +594,13 @@ public partial class iGUICode_World : MonoBehaviour
                 count = 0;
                 while (count < XML_DB.g_lis_Car.Count)
                 {
-                    orgname = XML_DB.g_lis_BaseValue_S[0x4e].sValue + count;
+                    orgname = XML_DB.g_lis_BaseValue_S[78].sValue + count;
                     this.Show_Car(orgname, false);
                     count++;
                 }
-                this.intHorizontalSlider2.setValueSilent((int)XML_DB.g_lis_GV_I[0x21].nValue + 1);
+                this.intHorizontalSlider2.setValueSilent((int)XML_DB.g_lis_GV_I[33].nValue + 1);
                 this.intHorizontalSlider2_DragEnd(this.intHorizontalSlider2);
-                this.intHorizontalSlider1.setValueSilent((int)XML_DB.g_lis_GV_I[0x33].nValue + 1);
+                this.intHorizontalSlider1.setValueSilent((int)XML_DB.g_lis_GV_I[51].nValue + 1);
                 this.intHorizontalSlider1_DragEnd(this.intHorizontalSlider1);
                 this.Update_Label_moeny_now();
                 this.label226.label.text = this.XML_Get_ITEM_Text("label226", 4);
