@@ -394,7 +394,7 @@ public partial class RCKit2 : MonoBehaviour
         {
             g_CarCtrl = GetComponent<VehicleControl>();
         }
-        Spline[] spl = (System.Object)FindObjectsOfType(typeof(Spline)) as Spline[];
+        Spline[] spl = FindObjectsOfType(typeof(Spline)) as Spline[];
         foreach (Spline splLoop in spl)
         {
             if (splLoop.name.Contains("WP1"))
@@ -742,11 +742,11 @@ public partial class RCKit2 : MonoBehaviour
             if (angle_Rig <= 90)
             {
                 // A fixed one-third steer while reversing out of a back-facing pose.
-                g_CarCtrl.gC_f_steer = -0.333333343f;
+                g_CarCtrl.gC_f_steer = -1f / 3f;
             }
             else
             {
-                g_CarCtrl.gC_f_steer = 0.333333343f;
+                g_CarCtrl.gC_f_steer = 1f / 3f;
             }
             g_CarCtrl.gC_f_accel = -1f;
         }
@@ -1542,7 +1542,7 @@ public partial class RCKit2 : MonoBehaviour
                                 ContactPoint contact = collision.contacts[0];
                                 Quaternion rotation = Quaternion.FromToRotation(Vector3.up, contact.normal);
                                 Vector3 position = contact.point;
-                                GameObject tmp_GObj_7 = Instantiate(Effect_Spark, position, rotation) as GameObject;
+                                GameObject tmp_GObj = Instantiate(Effect_Spark, position, rotation) as GameObject;
                                 if (!g_bPlayerControl && g_nGameMode == 10)
                                 {
                                     transform.position = g_Net_v3_Pos;
@@ -1652,13 +1652,13 @@ public partial class RCKit2 : MonoBehaviour
         myFwd.y = 0f;
         Vector3 myRig = transform.right;
         myRig.y = 0f;
-        float angle_Roll = Vector3.Angle(myFwd, g_v3_Target_Dir);
+        float angle_Fwd = Vector3.Angle(myFwd, g_v3_Target_Dir);
         float angle_Rig = Vector3.Angle(myRig, g_v3_Target_Dir);
-        if (angle_Roll < 60f)
+        if (angle_Fwd < 60f)
         {
             g_f_FacingBackTime = 0f;
         }
-        if ((angle_Roll < 100f))
+        if ((angle_Fwd < 100f))
         {
             return;
         }

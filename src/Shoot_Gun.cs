@@ -129,7 +129,7 @@ void Fire_T0(){
 
 	
 	// 1000 serves as an unbounded starting best range for the nearest-target search.
-	float	fDistance = 1000;
+	float	fAngle = 1000;
 	float	fDir_Base = 1000;
 	float	fDir = 1000;
 	float	fDir_Target = 1000;
@@ -143,15 +143,15 @@ void Fire_T0(){
 		}
 		
 		// Spawns 1 unit ahead of the muzzle along the vehicle's forward.
-		Vector3 v3121f = v31 + transform.root.forward * 1; 
+		Vector3 v3Spawn = v31 + transform.root.forward * 1; 
 		Vector3 vRot = new Vector3(0,90,0);
 		Quaternion quat = Quaternion.Euler(vRot);
 
 		GameObject objB = null;
 		if(g_n_DirType==0){
-			objB = (Instantiate (gobj_Bullet_0, v3121f, quat)) as GameObject;
+			objB = (Instantiate (gobj_Bullet_0, v3Spawn, quat)) as GameObject;
 		}else{
-			objB = (Instantiate (gobj_Bullet_1, v3121f, quat)) as GameObject;
+			objB = (Instantiate (gobj_Bullet_1, v3Spawn, quat)) as GameObject;
 		}
 		// With the sound setting at 0, the bullet's own audio is stopped.
 		if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
@@ -186,19 +186,19 @@ void Fire_T0(){
 					
 				}
 				if(bInTangk){
-					fDistance = Vector3.Angle(transform.root.forward, plObj.transform.position - v3121f);
-					float fDistance_Way = Vector3.Magnitude(plObj.transform.position - v3121f);
+					fAngle = Vector3.Angle(transform.root.forward, plObj.transform.position - v3Spawn);
+					float fDistance_Way = Vector3.Magnitude(plObj.transform.position - v3Spawn);
 						
 					fDir_Base = Vector3.Angle(transform.root.forward, plObj.transform.forward);
 					// A target counts only within 35 degrees of forward and between 0.1 and 500
 					// units away.
-					if( fDistance<35){
+					if( fAngle<35){
 				 		if(fDistance_Way > 0.1f && fDistance_Way < 500){
 							// The best range is stored as 1.5 times the hit distance, so a later
 							// target must be under 1.5 times as far as the last to replace it;
 							// after a hit at 100, it must be closer than 150.
 							if(fDistance_Way<fDir_Target){
-								fDir = fDistance*2;
+								fDir = fAngle*2;
 								fDir_Target = fDistance_Way*1.5f;
 								g_bTargetFound = true;
 								gobj_Target  = plObj;
@@ -249,7 +249,7 @@ void Fire_T1(){
 	bool bInTangk = false;
 
 	
-	float	fDistance = 1000;
+	float	fAngle = 1000;
 	float	fDir_Base = 1000;
 	float	fDir = 1000;
 	float	fDir_Target = 1000;
@@ -263,15 +263,15 @@ void Fire_T1(){
 		}
 		
 		// Spawns 10 units ahead so the bullet clears the vehicle body.
-		Vector3 v3121f = v31 + transform.root.forward * 10; 
+		Vector3 v3Spawn = v31 + transform.root.forward * 10; 
 		Vector3 vRot = new Vector3(0,0,0);
 		Quaternion quat = Quaternion.Euler(vRot);
 
 		GameObject objB = null;
 		if(g_n_DirType==0){
-			objB = (Instantiate (gobj_Bullet_0, v3121f, quat)) as GameObject;
+			objB = (Instantiate (gobj_Bullet_0, v3Spawn, quat)) as GameObject;
 		}else{
-			objB = (Instantiate (gobj_Bullet_1, v3121f, quat)) as GameObject;
+			objB = (Instantiate (gobj_Bullet_1, v3Spawn, quat)) as GameObject;
 		}
 		if((int)XML_DB.g_lis_GV_I[(int)GE_GLOBAL_VAL.SOUND_OZE].nValue == 0){
 			objB.GetComponent<AudioSource>().Stop();
@@ -300,15 +300,15 @@ void Fire_T1(){
 					
 				}
 				if(bInTangk){
-					fDistance = Vector3.Angle(transform.root.forward, gDat_Battle.g_lis_gameobj[i].transform.position - v3121f);
-					float fDistance_Way = Vector3.Magnitude(gDat_Battle.g_lis_gameobj[i].transform.position - v3121f);
+					fAngle = Vector3.Angle(transform.root.forward, gDat_Battle.g_lis_gameobj[i].transform.position - v3Spawn);
+					float fDistance_Way = Vector3.Magnitude(gDat_Battle.g_lis_gameobj[i].transform.position - v3Spawn);
 						
 					fDir_Base = Vector3.Angle(transform.root.forward, gDat_Battle.g_lis_gameobj[i].transform.forward);
 					
-					if( fDistance<35){
+					if( fAngle<35){
 				 		if(fDistance_Way > 0.1f && fDistance_Way < 500){
 							if(fDistance_Way<fDir_Target){
-								fDir = fDistance*2;
+								fDir = fAngle*2;
 								fDir_Target = fDistance_Way*1.5f;
 								g_bTargetFound = true;
 								gobj_Target  = gDat_Battle.g_lis_gameobj[i];

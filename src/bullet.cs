@@ -65,13 +65,13 @@ public class bullet : MonoBehaviour
             // Aims at a point 0.5 units above the target along the target's own up axis.
             Vector3 v = g_obj_Target.transform.position + g_obj_Target.transform.up * 0.5f - this.transform.position;
 
-            float ff = v.magnitude;
+            float fDist = v.magnitude;
 
             // Within 10 units the shot is placed on the target instead of steered, so the next
             // step cannot carry it past the target.
-            if (ff > 10.0f)
+            if (fDist > 10.0f)
             {
-                v /= ff;
+                v /= fDist;
                 this.transform.forward = v;
                 this.GetComponent<Rigidbody>().velocity = v * 300.0f;
             }

@@ -9,8 +9,7 @@ public class cam_world : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector3 zero = Vector3.zero;
 		// Turns 20 degrees per second about the world Y axis through the origin.
-		transform.RotateAround( zero, Vector3.up, 20 * Time.deltaTime );
+		transform.RotateAround( Vector3.zero, Vector3.up, 20 * Time.deltaTime );
 	}
 }

@@ -261,14 +261,14 @@ public class camfollow : MonoBehaviour
 
             this.GetComponent<Camera>().nearClipPlane = 1f;
 
-            float num = 6.0f;
+            float fDist = 6.0f;
 
 
             y =Mathf.LerpAngle(this.transform.eulerAngles.y, target.eulerAngles.y,0.2f);
             this.transform.rotation = Quaternion.Euler(0f, y, 0f);
             // Subtracting a downward vector raises the camera by targetHeight / 4.5, which is
             // about 1.22 units at 5.5. The 0.2 blend is applied per frame, not per second.
-            this.transform.position = target.position - (this.transform.rotation * Vector3.forward * num / 1f + new Vector3(0.0f,-targetHeight/4.5f,0.0f));
+            this.transform.position = target.position - (this.transform.rotation * Vector3.forward * fDist + new Vector3(0.0f,-targetHeight/4.5f,0.0f));
 
 
         }
@@ -345,14 +345,14 @@ public class camfollow : MonoBehaviour
 
             this.GetComponent<Camera>().nearClipPlane = 1f;
 
-            float num = 4.5f;
+            float fDist = 4.5f;
 
 
             y = Mathf.LerpAngle(this.transform.eulerAngles.y, target.eulerAngles.y + 180.0f, 0.2f);
             this.transform.rotation = Quaternion.Euler(0f, y, 0f);
             // The camera sits 2.25 units away and targetHeight / 4, which is 1.375 units, above
             // the target.
-            this.transform.position = target.position - (this.transform.rotation * Vector3.forward * num/2f + new Vector3(0.0f, -targetHeight / 4f, 0.0f));
+            this.transform.position = target.position - (this.transform.rotation * Vector3.forward * fDist/2f + new Vector3(0.0f, -targetHeight / 4f, 0.0f));
 
 
         }

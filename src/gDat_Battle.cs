@@ -72,9 +72,9 @@ public class gDat_Battle : MonoBehaviour
         g_lis_gameobj.Clear();
 
         // If the asset is missing, ToString throws and g_bLoad_Done is never set by this load.
-        TextAsset g_XML_TA = (TextAsset)Resources.Load("xml/"+g_stWPFileName, typeof(TextAsset));
+        TextAsset XML_TA = (TextAsset)Resources.Load("xml/"+g_stWPFileName, typeof(TextAsset));
         
-        string s = g_XML_TA.ToString();
+        string s = XML_TA.ToString();
 
         XMLInStream in2 = new XMLInStream(s);
 

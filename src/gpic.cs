@@ -189,12 +189,12 @@ public class gpic : MonoBehaviour {
 			int k;
 			
 			inStream.List("ADV", delegate(XMLInStream entryStream){
-				int strID, strVisible, nPos0, nPos1, nPos2;
+				int nID, nVisible, nPos0, nPos1, nPos2;
 				string strPic, picLink, LNK_GP, LNK_IOS, LNK_AMZ;
 				
 				entryStream
-					.Content("ID", out strID)
-					.Content("Visible", out strVisible)
+					.Content("ID", out nID)
+					.Content("Visible", out nVisible)
 						.Content("ADVPos0", out nPos0)
 						.Content("ADVPos1", out nPos1)
 						.Content("ADVPos2", out nPos2)
@@ -212,14 +212,14 @@ public class gpic : MonoBehaviour {
 				
 				for(k=0;k < g_lis_GPData.Count; k++)
 				{
-					if(g_lis_GPData[k].nID == strID)
+					if(g_lis_GPData[k].nID == nID)
 					{
 						bExist = true;
 						g_lis_GPData[k].nADVPos0 = nPos0;
 						g_lis_GPData[k].nADVPos1 = nPos1;
 						g_lis_GPData[k].nADVPos2 = nPos2;
 						g_lis_GPData[k].strPicName= strPic;
-						g_lis_GPData[k].nVisible= strVisible;
+						g_lis_GPData[k].nVisible= nVisible;
 						if(IsInsidePicFolder(strPic) && File.Exists(Application.persistentDataPath+"/"+ strPic+".png"  ))
 						{
 							print(" downloaded and check : file existing.");
@@ -239,8 +239,8 @@ public class gpic : MonoBehaviour {
 				{
 					clsGPData TmpData = new clsGPData();
 					
-					TmpData.nID = strID;
-					TmpData.nVisible= strVisible;
+					TmpData.nID = nID;
+					TmpData.nVisible= nVisible;
 					TmpData.nADVPos0= nPos0;
 					TmpData.nADVPos1= nPos1;
 					TmpData.nADVPos2= nPos2;
@@ -292,7 +292,6 @@ public class gpic : MonoBehaviour {
 			g_b_req_Save = true;
 			g_b_req_UI_Update = true;
 		}
-		int tmp33;
 
 
 	}
