@@ -1152,13 +1152,13 @@ public class RCar2 : MonoBehaviour {
 			myFwd.y = 0f;
 			Vector3 myRig = transform.right;
 			myRig.y = 0f;
-			float angle_Roll = Vector3.Angle(myFwd, g_v3_Target_Dir);
+			float angle_Fwd = Vector3.Angle(myFwd, g_v3_Target_Dir);
 			float angle_Rig = Vector3.Angle(myRig, g_v3_Target_Dir);
-			if (angle_Roll < 60f)
+			if (angle_Fwd < 60f)
 			{
 				g_f_FacingBackTime = 0f;
 			}
-			if (angle_Roll >= 100f)
+			if (angle_Fwd >= 100f)
 		{
 				g_f_FacingBackTime += Time.deltaTime;
 				if (g_f_FacingBackTime > 5f)
